@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace VallaTra.Game
+{
+    public class EatableFinder : MonoBehaviour
+    {
+    }
+}

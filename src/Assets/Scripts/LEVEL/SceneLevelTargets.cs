@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace VallaTra.Data.Levels
+{
+    public class SceneLevelTargets : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace VallaTra.Game
+{
+    public class ScoreCounter : MonoBehaviour
+    {
+        public int GetCurrentScores()
+        {
+            return 0;
+        }
+    }
+}
