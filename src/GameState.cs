@@ -137,6 +137,7 @@ namespace VallaTra.Game
 
         internal void AddHealth(float v)
         {
+            player.Health += v;
         }
 
         internal void AddXpToPlayer(int xp)

@@ -1,4 +1,5 @@
 using VallaTra.Data;
+using VallaTra.Utils;
 using UnityEngine;
 
 namespace VallaTra.Skills {

@@ -6,7 +6,7 @@ namespace VallaTra.Game
     {
         public int GetCurrentScores()
         {
-            return 0;
+            return GameState.instance.Scores;
         }
     }
 }

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace VallaTra
+{
+    public class ReadOnlyAttribute : PropertyAttribute
+    {
+    }
+}
