@@ -51,12 +51,18 @@ namespace Example
             go.SetActive(true);
         }
 
+        /// <summary>The object at a path of names; "NAME#N" is the N-th child of that name (clones in a list share one name).</summary>
         public static GameObject Find(string path)
         {
-            string[] parts = path.Split(new[] { '/' }, 2);
+            string[] parts = path.Split('/');
             GameObject root = Engine.AllGameObjects.FirstOrDefault(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy);
-            if (root == null || parts.Length == 1) return root;
-            Transform t = root.transform.Find(parts[1]);
+            Transform t = root == null ? null : root.transform;
+            foreach (string part in parts.Skip(1))
+            {
+                int hash = part.LastIndexOf('#'), n = 1;
+                string name = hash > 0 && int.TryParse(part.Substring(hash + 1), out n) ? part.Substring(0, hash) : part;
+                t = t == null ? null : t.Cast<Transform>().Where(child => child.name == name).Skip(n - 1).FirstOrDefault();
+            }
             return t == null ? null : t.gameObject;
         }
 

@@ -45,7 +45,7 @@ namespace Example
             Kit.Set(settingsPanel.transform.Find("Sound").GetComponent<SoundSettings>(), "textCurrentState", Kit.Obj<Text>("Label", settingsPanel.transform.Find("Sound")));
 
             GameObject prizes = Kit.Obj("Prizes", c);
-            FreePrizeManager prize = prizes.AddComponent<FreePrizeManager>();
+            FreePrizeManager prize = Kit.Obj<FreePrizeManager>("FreePrize", c); // stays active: its countdown coroutine would stop with the panel
             prize.getRewardButton = Kit.Obj<Button>("GetButton", prizes.transform);
             prize.timeRewardText = Kit.Obj<Text>("TimeLeft", prizes.transform);
             prize.rewardObject = Kit.Obj("Reward", prizes.transform);

@@ -36,6 +36,7 @@ namespace VallaTra.Data.Levels
             {
                 state.LevelFinished();
             }
+            LevelInfoChanged();
         }
 
         public override bool RefreshGameInfo => true;

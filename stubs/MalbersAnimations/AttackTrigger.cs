@@ -24,6 +24,12 @@ namespace MalbersAnimations
             inside.RemoveAll(IsGone);
         }
 
+        private void OnDisable()
+        {
+            // Its overlaps are reported again (OnTriggerEnter) when it is enabled again.
+            inside.Clear();
+        }
+
         private void OnTriggerEnter(Collider other)
         {
             IDamagable damagable = other.GetComponent<IDamagable>();

@@ -108,8 +108,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and starts the clock again (a new run of the application).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in gameObjects.Where(g => g.transform.parent == null && !g.destroyed).ToList())
-                DestroyNow(go);
+            List<GameObject> roots; // again while destroying made new objects (a singleton asked for in OnDisable / OnDestroy)
+            while ((roots = gameObjects.Where(g => g.transform.parent == null && !g.destroyed).ToList()).Count > 0)
+                foreach (GameObject go in roots) DestroyNow(go);
             gameObjects.Clear(); behaviours.Clear(); builtins.Clear(); coroutines.Clear(); destroyQueue.Clear(); scenes.Clear();
             pendingScene = null;
             Exceptions.Clear();
@@ -463,6 +464,7 @@ namespace UnityEngine
                 case null: return null;
                 case Object o: return map.TryGetValue(o, out Object mapped) ? mapped : o;
                 case string _: return value;
+                case UnityEngine.Events.UnityEventBase _: return Activator.CreateInstance(value.GetType());
                 case Array array:
                     var copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
                     for (int i = 0; i < array.Length; i++) copy.SetValue(CopyValue(array.GetValue(i), map, allFields, depth), i);

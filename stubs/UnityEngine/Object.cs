@@ -197,8 +197,8 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        internal Transform parentTransform;
-        internal readonly List<Transform> children = new List<Transform>();
+        [NonSerialized] internal Transform parentTransform; // a clone's root is placed by Instantiate, not copied from the original's parent
+        [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         private Vector3 localPos;
         private Quaternion localRot = Quaternion.identity;
         private Vector3 localScl = Vector3.one;

@@ -40,8 +40,9 @@ namespace VallaTra.Menu.Upgrades {
 
         public void ApplyUpgrade(UpgradeData.UpgradeInfo info) {
             if (info.MaxUpgradeLevel > info.CurrentUpgradeLevel && UpgradeController.CanPlayerBuyUpgrade(info)) {
-                UpgradeController.Buy(info.Price);
+                int price = info.Price;
                 info.CurrentUpgradeLevel++;
+                UpgradeController.Buy(price);
                 UpgradeController.Save();
             }
         }

@@ -1,0 +1,149 @@
+using System.Linq;
+using Example;
+using UnityEngine;
+using UnityEngine.UI;
+using VallaTra.Data;
+using VallaTra.Data.Levels;
+using VallaTra.Game;
+using Xunit;
+
+namespace Tests
+{
+    public class QuestTests
+    {
+        // Seeds set just before stepping into QuestGiver1 that make QuestController's Random.Range pick each level.
+        const int ReachPoint = 0, ScoresTime = 1, Tutorial = 2, Coins = 3, Items = 4, Scores = 5, Kill = 7;
+
+        static Host Propose(int seed, Host host = null)
+        {
+            host = host ?? Play.Game();
+            host.Walk(0, 16);
+            Random.InitState(seed);
+            host.Walk(0, 2);
+            return host;
+        }
+
+        static Host Accept(int seed)
+        {
+            Host host = Propose(seed);
+            host.Tap("Canvas/Quest/Window/AcceptButton");
+            return host;
+        }
+
+        static bool Shown(string path) => Host.Find(path) is GameObject go && go.activeInHierarchy;
+        static string Text(string path) => Play.Find<Text>(path).text;
+        static string Mission => Play.Find<Text>("Canvas/Quest/Mission").enabled ? Text("Canvas/Quest/Mission") : null;
+        static Level Level<T>() => GameData.Instance.levelData.levels.OfType<T>().Cast<Level>().Single();
+
+        [Fact]
+        public void AQuestGiverProposesALevelAndTheWonQuestPaysAndEnds()
+        {
+            Host host = Propose(ReachPoint);
+            Assert.Equal("Someone is waiting for you. Find the marked place!", Text("Canvas/Quest/Window/Text"));
+            Assert.Equal(0f, Time.timeScale);
+            host.Tap("Canvas/Quest/Window/AcceptButton");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal("Reach the marked place", Mission);
+            Assert.False(Shown("World/QuestGiver2"));
+            Assert.True(Shown("Point(Clone)"));
+
+            host.Walk(-20, 17);
+            Assert.True(Shown("Canvas/Win/Window"));
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal("40", Text("Canvas/Win/Window/Money"));
+            Assert.Equal("30", Text("Canvas/Win/Window/Xp"));
+            Assert.Equal(40, GameData.Instance.moneyData.Money);
+            Assert.Equal(1, Level<LevelReachPoint>().completed);
+            Assert.Null(Mission);
+
+            host.Wait(4);
+            host.Tap("Canvas/Win/Window/ResumeButton");
+            host.Wait(0.1f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(Shown("Point(Clone)"));
+            Assert.True(Shown("World/QuestGiver2"));
+            Assert.Empty(Engine.Exceptions);
+        }
+    
+        [Fact]
+        public void TheMissionFollowsTheProgressOfEveryLevelKindAndCountsOnlyItsTargets()
+        {
+            Accept(Kill);
+            Assert.Equal("Hunt the wolves. Killed: 0/3", Mission);
+            GameState.instance.AddBotKilled("Deer(Clone)");
+            GameState.instance.AddBotKilled("Wolf(Clone)");
+            GameState.instance.AddBotKilled("QuestWolf(Clone)");
+            Assert.Equal("Hunt the wolves. Killed: 2/3", Mission);
+            GameState.instance.AddBotKilled("Wolf(Clone)");
+            Assert.True(Shown("Canvas/Win/Window"));
+
+            Accept(Items);
+            GameState.instance.GotItem("coin");
+            GameState.instance.GotItem("mushroom");
+            Assert.Equal("Mushrooms: 1/3", Mission);
+
+            Accept(Coins);
+            GameState.instance.GotCoin();
+            Assert.Equal("Coins: 1/5", Mission);
+
+            Host host = Accept(Scores);
+            GameState.instance.AddScores(15);
+            Assert.Equal("Scores: " + GameState.instance.Scores + "/100", Mission);
+
+            host = Accept(ScoresTime);
+            Assert.Equal("1:00", Text("Canvas/HUD/Timer"));
+            GameState.instance.AddScores(15);
+            Assert.Equal("Scores: " + GameState.instance.Scores + "/60", Mission);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheTimersEndAndDeathLoseTheQuestWithoutPay()
+        {
+            Host host = Accept(ScoresTime);
+            for (int i = 0; i < 61; i++, host.Wait(1)) // kept alive: wolves roam
+            {
+                Assert.NotNull(Mission);
+                GameState.instance.player.Health = GameState.instance.player.MaxHealth;
+            }
+            Assert.Equal("0:00", Text("Canvas/HUD/Timer"));
+            Assert.Null(Mission);
+            Assert.True(Shown("World/QuestGiver2"));
+            Assert.False(Shown("Canvas/Win/Window"));
+            Assert.Equal(0, GameData.Instance.moneyData.Money);
+            Assert.Equal(0, Level<LevelScoresTime>().completed);
+
+            host = Accept(ReachPoint);
+            GameState.instance.player.Health = 0;
+            host.Wait(0.1f);
+            Assert.Null(Mission);
+            Assert.False(Shown("Point(Clone)"));
+            Assert.True(Shown("World/QuestGiver2"));
+            Assert.Equal(0, GameData.Instance.moneyData.Money);
+        }
+
+        [Fact]
+        public void AWinPaysTheEconomyBonusAndTheVideoPaysItOnceMore()
+        {
+            Host host = Play.Game();
+            GameData.Instance.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel = 3;
+            Propose(Coins, host).Tap("Canvas/Quest/Window/AcceptButton");
+            for (int i = 0; i < 5; i++) GameState.instance.GotCoin();
+            Assert.Equal("34", Text("Canvas/Win/Window/Money")); // 30 + floor(30 * 3 * 0.05)
+            Assert.Equal(34, GameData.Instance.moneyData.Money);
+            Assert.Equal(20, GameData.Instance.skillData.GetPlayerStats().CurrentXp);
+            Image star3 = Play.Find<Image>("Canvas/Win/Window/Star3");
+            Assert.Equal(0f, star3.color.a);
+
+            host.Wait(4);
+            Assert.Equal(1f, star3.color.a);
+            Assert.Equal(Vector3.one, star3.transform.localScale);
+            host.Tap("Canvas/Win/Window/DoubleRewardButton");
+            Assert.Equal("68", Text("Canvas/Win/Window/Money"));
+            Assert.Equal("40", Text("Canvas/Win/Window/Xp"));
+            Assert.Equal(68, GameData.Instance.moneyData.Money);
+            Assert.Equal(40, GameData.Instance.skillData.GetPlayerStats().CurrentXp);
+            Assert.False(Shown("Canvas/Win/Window/DoubleRewardButton"));
+        }
+    }
+}
