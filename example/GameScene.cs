@@ -629,7 +629,7 @@ namespace Example
             spawner.spawnMinRadius = min;
             spawner.spawnMaxRadius = maxRadius;
             spawner.spawnDestroyRadius = destroy;
-            spawner.raycastMask = Ground;
+            spawner.raycastMask = Ground | Water; // the ray meets the lake's surface too, where nothing may spawn
             spawner.allowToSpawnMask = Ground;
         }
 

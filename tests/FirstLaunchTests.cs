@@ -12,7 +12,7 @@ namespace Tests
     /// <summary>First launch, tutorial and level up (J10–J12) in the example's game scene.</summary>
     public class FirstLaunchTests
     {
-        const string Window = "Canvas/FirstLaunch/Window/", Message = "Canvas/Message/Window/";
+        const string Panel = "Canvas/FirstLaunch/Window", Window = Panel + "/", Message = "Canvas/Message/Window/";
 
         static bool On(string path) => Host.Find(path) != null && Host.Find(path).activeInHierarchy;
         static string Text(string path) => Play.Find<Text>(path).text;
@@ -31,13 +31,13 @@ namespace Tests
         {
             string dir = Play.NewDir();
             var host = PlayTapped(dir);
-            Assert.True(On(Window));
+            Assert.True(On(Panel));
             Assert.Equal(0f, Time.timeScale);
 
             host.Type(Window + "NameInput", "Rusty");
             host.Tap(Window + "FemaleButton");
             host.Tap(Window + "StartButton");
-            Assert.False(On(Window));
+            Assert.False(On(Panel));
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal("Rusty", Me.Name);
             Assert.Equal(SkillData.Gender.Female, Me.gender);
@@ -47,7 +47,7 @@ namespace Tests
             PlayTapped(dir); // no quit: what the start button saved
             Assert.False(GameData.Instance.customiztionData.firstLaunch);
             Assert.Equal("Rusty", Me.Name);
-            Assert.False(On(Window));
+            Assert.False(On(Panel));
             Assert.Equal(1f, Time.timeScale);
         }
 
@@ -67,13 +67,13 @@ namespace Tests
                 host.Type(Window + "NameInput", name);
                 host.Tap(Window + "StartButton");
                 Assert.Equal(error, Text("Canvas/Notice/Window/Text"));
-                Assert.True(On(Window));
+                Assert.True(On(Panel));
                 Assert.Equal(0f, Time.timeScale);
                 Assert.True(GameData.Instance.customiztionData.firstLaunch);
             }
             host.Type(Window + "NameInput", "Vi");
             host.Tap(Window + "StartButton");
-            Assert.False(On(Window));
+            Assert.False(On(Panel));
             Assert.Equal(SkillData.Gender.Male, Me.gender);
         }
 
@@ -91,7 +91,7 @@ namespace Tests
             host.Tap(Message + "CloseButton");
             host.Axis("Horizontal", 0.3f); // the handle travels 15 of the 25 units
             host.Wait(1.2f);
-            Assert.False(On(Message));
+            Assert.False(On("Canvas/Message/Window"));
             host.Axis("Horizontal", 0.6f); // 30
             host.Axis("Horizontal", 0);
             host.Wait(1.1f);
@@ -123,13 +123,13 @@ namespace Tests
                 host.Tap(Message + "CloseButton");
                 host.Wait(0.4f);
             }
-            Assert.False(On(Message));
+            Assert.False(On("Canvas/Message/Window"));
             Assert.Equal(1f, Time.timeScale);
 
             host = PlayTapped(dir);
             Assert.False(GameData.Instance.customiztionData.showTutorial);
             host.Wait(1.5f);
-            Assert.False(On(Message));
+            Assert.False(On("Canvas/Message/Window"));
         }
 
         [Fact]
@@ -147,7 +147,7 @@ namespace Tests
             Assert.Equal(0f, Time.timeScale);
             host.Tap(Message + "CloseButton");
             host.Wait(0.1f);
-            Assert.False(On(Message));
+            Assert.False(On("Canvas/Message/Window"));
             Assert.Equal(1f, Time.timeScale);
         }
 

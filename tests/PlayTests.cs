@@ -17,17 +17,16 @@ namespace Tests
         public void Explore()
         {
             var host = Play.Game();
-            Host.Find("World/Bots").SetActive(false);
-            GameState.instance.StartTimer(3, false);
-            host.Wait(3.5f); o.WriteLine("timer " + Host.Find("Canvas/HUD/Timer").GetComponent<UnityEngine.UI.Text>().text + " gameover " + On("Canvas/GameOver/Window") + " ts " + Time.timeScale);
-            host.Tap("Canvas/GameOver/Window/RestartButton"); host.Wait(0.2f);
-            o.WriteLine("scene " + Engine.ActiveScene + " ts " + Time.timeScale + " go " + On("Canvas/GameOver/Window"));
             var player = GameState.instance.player;
-            int lose = 0; GameState.instance.Lose += () => lose++;
-            player.GetHit(player, 25); host.Wait(0.1f); player.GetHit(player, 1); host.Wait(0.1f);
-            o.WriteLine("lose " + lose + " go " + On("Canvas/GameOver/Window") + " ts " + Time.timeScale);
-            host.Tap("Canvas/GameOver/Window/MenuButton"); host.Wait(0.2f);
-            o.WriteLine("scene " + Engine.ActiveScene + " ts " + Time.timeScale);
+            player.transform.position = new Vector3(-150, 0, -150);
+            host.Wait(30);
+            foreach (var b in Object.FindObjectsOfType<Bot>()) o.WriteLine(b.name + " " + b.transform.position + " d " + (b.transform.position - player.transform.position).magnitude);
+            foreach (var b in Object.FindObjectsOfType<InterractibleItem>()) o.WriteLine(b.name + " " + b.transform.position + " d " + (b.transform.position - player.transform.position).magnitude);
+            player.transform.position = new Vector3(0, 0, 0);
+            host.Wait(2.1f);
+            o.WriteLine("after move " + Object.FindObjectsOfType<Bot>().Length + " items " + Object.FindObjectsOfType<InterractibleItem>().Length);
+            host.Wait(20f);
+            o.WriteLine("after move " + Object.FindObjectsOfType<Bot>().Length + " items " + Object.FindObjectsOfType<InterractibleItem>().Length);
             foreach (var e in Engine.Exceptions) o.WriteLine(e.ToString());
             foreach (var l in Play.Log) o.WriteLine(l);
         }

@@ -20,7 +20,7 @@ namespace Tests
             data.customiztionData.skins[1].bought = true;
             data.levelData.levels[0].completed = 3;
             data.skillData.GetPlayerStats().Name = "Rusty";
-            data.skillData.GetPlayerStats().AddXp(60);
+            data.skillData.GetPlayerStats().AddXp(120);
             data.skillData.characters.Add(new SkillData.CharacterSkills("Vixen", SkillData.CharType.Consort, SkillData.Gender.Female));
             Engine.Quit();
 

@@ -66,7 +66,7 @@ namespace UnityEngine
                 operation.isDone = true;
             }
 
-            Physics.Step();
+            if (Time.timeScale > 0) Physics.Step(); // the physics step, and with it the triggers, stands still while paused
             foreach (Component c in builtins.ToArray())
                 if (!c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled)) c.EngineTick();
 
