@@ -145,5 +145,69 @@ namespace Tests
             Assert.Equal(40, GameData.Instance.skillData.GetPlayerStats().CurrentXp);
             Assert.False(Shown("Canvas/Win/Window/DoubleRewardButton"));
         }
+    
+        static int Popups(string text, float x, float z) => Object.FindObjectsOfType<Popup>()
+            .Count(p => p.textMesh.text == text && Mathf.Abs(p.transform.position.x - x) < 2 && Mathf.Abs(p.transform.position.z - z) < 2);
+
+        [Fact]
+        public void TheCollectItemsQuestObjectsEachGiveTheirItem()
+        {
+            Host host = Accept(Items);
+            host.Walk(12, 6); // into Mushroom1
+            Assert.Equal("Mushrooms: 1/3", Mission);
+            Assert.Equal(1, Popups("+1", 12, 24));
+            Assert.False(Shown("Mushroom1(Clone)"));
+            host.Walk(0, -3);
+            host.Walk(0, 3);
+            Assert.Equal("Mushrooms: 1/3", Mission);
+
+            Assert.True(Shown("World/Player/QuestDestroyer(Clone)"));
+            host.Walk(-2, -12); // the destroyer the player carries breaks the crate at (10,0,10)
+            Assert.Equal("Mushrooms: 2/3", Mission);
+            Assert.Equal(1, Popups("+1", 10, 10));
+            Assert.True(Play.Find<Rigidbody>("Crate(Clone)").velocity.sqrMagnitude > 0);
+            host.Wait(3.5f);
+            Assert.False(Shown("Crate(Clone)"));
+
+            host.Walk(-20, 0);
+            Assert.False(Shown("DigZone(Clone)/DigCanvas"));
+            host.Walk(-4, 0); // into the dig zone at (-15,0,10)
+            Assert.Equal("Dig", Text("DigZone(Clone)/DigCanvas/DigButton/Text"));
+            host.Walk(8, 0);
+            Assert.False(Shown("DigZone(Clone)/DigCanvas"));
+            host.Walk(-8, 0);
+            host.Tap("DigZone(Clone)/DigCanvas/DigButton");
+            Assert.True(Shown("Hole(Clone)"));
+            Assert.True(Shown("Canvas/Win/Window"));
+            Assert.Contains(Play.Log, l => l.StartsWith("Sound: dig"));
+            Assert.Empty(Engine.Exceptions);
+        }
+    
+        [Fact]
+        public void TheCartTheSpawnerSearcherTheFinishAndTheArrowDoTheirPart()
+        {
+            Host host = Accept(ReachPoint);
+            Joint joint = Play.Find<Joint>("Cart(Clone)");
+            Rigidbody player = GameState.instance.player.GetComponent<Rigidbody>();
+            Assert.Same(player, joint.connectedBody);
+            Assert.Equal(new Vector3(0, 0.5f, -0.13f), joint.connectedAnchor);
+            Assert.Equal(new Vector3(0, 0, 18), joint.transform.position);
+            Assert.False(player.isKinematic);
+            Assert.True(Shown("World/Player/QuestArrow"));
+            Assert.Equal(Quaternion.LookRotation(new Vector3(-20, -2.5f, 17)).eulerAngles.y,
+                Host.Find("World/Player/QuestArrow").transform.eulerAngles.y, 1);
+            host.Walk(-17, 15); // 4.4 from the point, not in it
+            host.Wait(1.3f);
+            Assert.False(Shown("World/Player/QuestArrow"));
+
+            Accept(Kill);
+            Assert.Same(Object.FindObjectOfType<BotController>(), Play.Find<AnimalBot>("QuestWolf(Clone)").spawner);
+
+            host = Accept(Tutorial);
+            Assert.Equal("", Mission);
+            host.Walk(0, 21);
+            Assert.True(Shown("Canvas/Win/Window"));
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
