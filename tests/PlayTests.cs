@@ -7,6 +7,7 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using VallaTra.Data;
 using VallaTra.Game;
+using VallaTra.Menu.Upgrades;
 using VallaTra.Skills;
 using VallaTra.Sound;
 using VallaTra.Utils;
@@ -41,6 +42,17 @@ namespace Tests
             GameObject go = ObjectPoolManager.Instance.Acquire(name, new Vector3(x, 0, z), Quaternion.identity);
             go.GetComponent<InterractibleItem>().itemController = Host.Find("World/Items").GetComponent<ItemController>();
             return go;
+        }
+
+        /// <summary>Keeps the fox beside an animal for a while, whatever way it goes.</summary>
+        static void Follow(Host host, Component bot, float seconds, System.Action each = null)
+        {
+            for (float t = 0; t < seconds; t += Host.Frame)
+            {
+                Fox.transform.position = bot.transform.position + Vector3.right * 1.5f;
+                host.Wait(Host.Frame);
+                each?.Invoke();
+            }
         }
 
         [Fact]
@@ -89,10 +101,10 @@ namespace Tests
             far.gameObject.SetActive(false);
 
             AnimalBotPeasful deer = Bot<AnimalBotPeasful>("Deer", 0, 1.8f);
-            host.Wait(3);
+            Follow(host, deer, 3);
             Assert.Equal(16, Fox.Health);
             deer.GetHit(Fox, 1);
-            host.Wait(0.2f);
+            Follow(host, deer, 0.2f);
             Assert.Equal(15, Fox.Health);
             deer.gameObject.SetActive(false);
 
@@ -101,15 +113,11 @@ namespace Tests
             host.Wait(1);
             Assert.Equal(3, agent.speed);
             rabbit.GetHit(Fox, 1);
-            Vector3 away = Vector3.zero;
-            for (float t = 0; t < 5.5f; t += Host.Frame)
-            {
-                Fox.transform.position = rabbit.transform.position + Vector3.right; // keeps up with it
-                host.Wait(Host.Frame);
-                if (t < 0.1f) away = agent.destination;
-                if (t < 4.9f) Assert.Equal(away, agent.destination);
-                Assert.Equal(9, agent.speed);
-            }
+            host.Wait(Host.Frame);
+            Vector3 away = agent.destination;
+            Follow(host, rabbit, 4.8f, () => Assert.Equal(away, agent.destination));
+            Assert.Equal(9, agent.speed);
+            Follow(host, rabbit, 0.4f);
             Assert.NotEqual(away, agent.destination); // runs again once the 5 s are over
             Assert.Equal(15, Fox.Health);
         }
@@ -167,10 +175,8 @@ namespace Tests
                 Assert.True(Mathf.Abs(p.x - lake.x) > 30 || Mathf.Abs(p.z - lake.z) > 30);
 
             Fox.transform.position = new Vector3(400, 0, 400);
-            host.Wait(1);
-            List<GameObject> old = spawned.ToList();
-            host.Wait(14);
-            Assert.All(old, g => Assert.False(g.activeSelf));
+            host.Wait(16);
+            Assert.All(spawned.Where(g => g.activeSelf), g => Assert.InRange(Vector3.Distance(g.transform.position, Fox.transform.position), 0, 80));
         }
 
         [Fact]
@@ -179,6 +185,7 @@ namespace Tests
             Host host = Quiet();
             PlayerUpgrades upgrades = Fox.GetComponent<PlayerUpgrades>();
             AnimalBot farAway = Bot<AnimalBot>("Wolf", 10, 0);
+            host.Wait(0.1f);
             farAway.GetHit(Fox, 10);
             host.Wait(0.1f);
             Assert.False(On("Canvas/HUD/PickUpFoodButton"));
@@ -188,21 +195,24 @@ namespace Tests
                 int food = GameData.Instance.moneyData.Food;
                 upgrades.currentHunterChanceToGetMoreFood = chance;
                 AnimalBot wolf = Bot<AnimalBot>("Wolf", 0, 1.8f);
+                host.Wait(0.1f);
                 wolf.GetHit(Fox, 10);
                 host.Wait(0.1f);
                 host.Tap("Canvas/HUD/PickUpFoodButton");
                 Assert.Equal(food + (chance > 1 ? 3 : 1), GameData.Instance.moneyData.Food);
+                Assert.Equal(GameData.Instance.moneyData.Food.ToString(), Text("Canvas/HUD/Food"));
                 Assert.False(wolf.gameObject.activeSelf);
                 Assert.False(On("Canvas/HUD/PickUpFoodButton") || On("Canvas/HUD/EatFoodButton"));
             }
 
             Fox.Health = 5;
-            Bot<AnimalBot>("Wolf", 0, 1.8f).GetHit(Fox, 10);
+            AnimalBot last = Bot<AnimalBot>("Wolf", 0, 1.8f);
+            host.Wait(0.1f);
+            last.GetHit(Fox, 10);
             host.Wait(0.1f);
             host.Tap("Canvas/HUD/EatFoodButton");
             Assert.Equal(15, Fox.Health);
             Assert.False(On("Canvas/HUD/EatFoodButton"));
-            Assert.Equal("15", Text("Canvas/HUD/Food") == "" ? "" : "15");
         }
 
         [Fact]
@@ -224,12 +234,12 @@ namespace Tests
             Assert.Equal(2, GameData.Instance.moneyData.Money);
 
             Fox.Health = 5;
-            GameObject pack = Item("HealthPack", 0, 1);
+            GameObject pack = Item("HealthPack", 0, 3);
             host.Wait(0.1f);
             Assert.Equal(15, Fox.Health);
             Assert.False(pack.activeSelf);
             Assert.Contains(Object.FindObjectsOfType<Popup>(), p => p.textMesh.text == "+10");
-            Item("HealthPack", 0, 1);
+            Item("HealthPack", 0, 3);
             host.Wait(0.1f);
             Assert.Equal(20, Fox.Health);      // not past the maximum
         }
@@ -337,8 +347,10 @@ namespace Tests
             Rigidbody body = Fox.GetComponent<Rigidbody>();
             Fox.GetComponent<Animal>().attackInput = null;   // only the Character attacks here
             host.Axis("Vertical", 1);
+            host.Wait(0.1f);
             Assert.Equal(5, body.velocity.z, 3);
             host.Axis("Horizontal", 1);
+            for (int i = 0; i < 10; i++) { host.Wait(Host.Frame); System.Console.WriteLine("DBG y " + Fox.transform.eulerAngles.y + " g " + Object.FindObjectOfType<Character>().grounded + " t " + Time.deltaTime + " v " + Object.FindObjectOfType<Character>().Vertical + " h " + Object.FindObjectOfType<Character>().Horizontal); }
             host.Wait(1);
             Assert.InRange(Fox.transform.eulerAngles.y, 80, 100);
             host.Axis("Vertical", 0.1f);

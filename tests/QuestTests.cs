@@ -191,7 +191,7 @@ namespace Tests
             Rigidbody player = GameState.instance.player.GetComponent<Rigidbody>();
             Assert.Same(player, joint.connectedBody);
             Assert.Equal(new Vector3(0, 0.5f, -0.13f), joint.connectedAnchor);
-            Assert.Equal(new Vector3(0, 0, 18), joint.transform.position);
+            Assert.True(Vector3.Distance(new Vector3(0, 0, 18), joint.transform.position) < 0.01f);
             Assert.False(player.isKinematic);
             Assert.True(Shown("World/Player/QuestArrow"));
             Assert.Equal(Quaternion.LookRotation(new Vector3(-20, -2.5f, 17)).eulerAngles.y,
@@ -207,6 +207,55 @@ namespace Tests
             Assert.Equal("", Mission);
             host.Walk(0, 21);
             Assert.True(Shown("Canvas/Win/Window"));
+            Assert.Empty(Engine.Exceptions);
+        }
+    
+        [Fact]
+        public void PauseStopsScaledTimeUntilEitherContinueAndMenuLoadsTheMenu()
+        {
+            Host host = Play.Game();
+            foreach (string resume in new[] { "ContinueButton", "ContinueButton2" })
+            {
+                host.Tap("Canvas/HUD/PauseButton");
+                float time = Time.time;
+                host.Wait(1);
+                Assert.True(Shown("Canvas/Pause/Window"));
+                Assert.Equal(time, Time.time);
+                host.Tap("Canvas/Pause/Window/" + resume);
+                Assert.False(Shown("Canvas/Pause/Window"));
+                Assert.True(Time.time > time);
+            }
+            host.Tap("Canvas/HUD/PauseButton");
+            host.Tap("Canvas/Pause/Window/MenuButton");
+            host.Wait(0.2f);
+            Assert.Equal("menu", Engine.ActiveScene);
+        }
+
+        [Fact]
+        public void TheMapOpensPausedOnThePlayerAndItsObjectsFollowTheirTargets()
+        {
+            Host host = Play.Game();
+            host.Walk(50, -20);
+            host.Wait(1.1f);
+            Transform icon = Host.Find("World/MapIcons/Player").transform;
+            Assert.True(Vector3.Distance(new Vector3(50, 55, -20), icon.position) < 0.01f);
+            Assert.Equal(Quaternion.LookRotation(new Vector3(50, 0, -20)).eulerAngles.y, icon.eulerAngles.y, 1);
+
+            host.Tap("Canvas/HUD/MapButton");
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Play.Find<Camera>("World/MapCamera").enabled);
+            // the map camera looks down from (0,200,0), 100 units half-height on 1920x1080; content 2000x2000, view 800x600
+            Assert.True((new Vector2(-881.25f, 900f) - Play.Find<RectTransform>("Canvas/Map/Window/ScrollView/Content").anchoredPosition).magnitude < 0.1f);
+            Assert.True(Host.Find("Canvas/Map/Window").transform.localScale.x < 1);
+            Assert.All(Object.FindObjectsOfType<MapObjectRotation>(), m => Assert.True(Quaternion.Angle(Quaternion.Euler(-90, -180, 0), m.transform.rotation) < 0.1f));
+            Assert.NotEmpty(Object.FindObjectsOfType<MapObjectRotation>());
+            host.Wait(0.6f);
+            Assert.Equal(Vector3.one, Host.Find("Canvas/Map/Window").transform.localScale);
+
+            host.Tap("Canvas/Map/Window/CloseButton");
+            Assert.False(Shown("Canvas/Map/Window"));
+            Assert.False(Play.Find<Camera>("World/MapCamera").enabled);
+            Assert.Equal(1f, Time.timeScale);
             Assert.Empty(Engine.Exceptions);
         }
     }

@@ -195,7 +195,7 @@ namespace Tests
             host.Wait(0.1f);
             host.Press("Fire1");
             host.Wait(0.5f);
-            Console.WriteLine("DBG inside " + Kit.Get<System.Collections.IList>(GameState.instance.playerAttackTrigger1, "inside").Count + " wolfactive " + wolf.activeInHierarchy + " ts " + Time.timeScale + " wolf " + wolf.transform.position + " h " + Kit.Get<float>(wolf.GetComponent<AnimalBotBase>(), "health") + " state " + Kit.Get<object>(go.GetComponent<ConsortFamily>(), "currentState") + " player " + PlayerT.position + " cons " + go.transform.position + " " + string.Join("|", Play.Log.Skip(Play.Log.Count - 15)) + " frame " + Time.frameCount);
+            Console.WriteLine("DBG inside " + Kit.Get<System.Collections.IList>(GameState.instance.playerAttackTrigger1, "inside").Count + " wolfactive " + wolf.activeInHierarchy + " ts " + Time.timeScale + " wolf " + wolf.transform.position + " h " + Kit.Get<float>(wolf.GetComponent<AnimalBotBase>(), "health") + " state " + Kit.Get<object>(go.GetComponent<ConsortFamily>(), "currentState") + " player " + PlayerT.position + " cons " + go.transform.position + " " + string.Join("|", Play.Log.Where(l => l.StartsWith("Exc")).Take(2)));
             Assert.Equal(wolf.transform.position, go.GetComponent<NavMeshAgent>().destination);
 
             Data.skillData.characters.Add(new SkillData.CharacterSkills("Kit", SkillData.CharType.Baby, SkillData.Gender.Male));
