@@ -14,10 +14,9 @@ namespace Tests
         // Seeds set just before stepping into QuestGiver1 that make QuestController's Random.Range pick each level.
         const int ReachPoint = 0, ScoresTime = 1, Tutorial = 2, Coins = 3, Items = 4, Scores = 5, Kill = 7;
 
-        static Host Propose(int seed, Host host = null)
+        static Host Propose(int seed, Host host = null) // a new game, or steps out of the giver and back in
         {
-            host = host ?? Play.Game();
-            host.Walk(0, 16);
+            if (host == null) (host = Play.Game()).Walk(0, 16); else host.Walk(0, -2);
             Random.InitState(seed);
             host.Walk(0, 2);
             return host;
@@ -30,7 +29,6 @@ namespace Tests
             return host;
         }
 
-        static bool Shown(string path) => Host.Find(path) is GameObject go && go.activeInHierarchy;
         static string Text(string path) => Play.Find<Text>(path).text;
         static string Mission => Play.Find<Text>("Canvas/Quest/Mission").enabled ? Text("Canvas/Quest/Mission") : null;
         static Level Level<T>() => GameData.Instance.levelData.levels.OfType<T>().Cast<Level>().Single();
@@ -38,17 +36,25 @@ namespace Tests
         [Fact]
         public void AQuestGiverProposesALevelAndTheWonQuestPaysAndEnds()
         {
-            Host host = Propose(ReachPoint);
-            Assert.Equal("Someone is waiting for you. Find the marked place!", Text("Canvas/Quest/Window/Text"));
+            Host host = Propose(Kill);
+            Assert.Equal("Wolves are troubling the forest. Hunt down 3 of them!", Text("Canvas/Quest/Window/Text"));
             Assert.Equal(0f, Time.timeScale);
+            host.Tap("Canvas/Quest/Window/CancelButton");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(Play.Shown("Canvas/Quest/Window"));
+            Assert.Null(Mission);
+            Assert.False(Play.Shown("QuestWolf(Clone)"));
+
+            Propose(ReachPoint, host);
+            Assert.Equal("Someone is waiting for you. Find the marked place!", Text("Canvas/Quest/Window/Text"));
             host.Tap("Canvas/Quest/Window/AcceptButton");
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal("Reach the marked place", Mission);
-            Assert.False(Shown("World/QuestGiver2"));
-            Assert.True(Shown("Point(Clone)"));
+            Assert.False(Play.Shown("World/QuestGiver2"));
+            Assert.True(Play.Shown("Point(Clone)"));
 
             host.Walk(-20, 17);
-            Assert.True(Shown("Canvas/Win/Window"));
+            Assert.True(Play.Shown("Canvas/Win/Window"));
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal("40", Text("Canvas/Win/Window/Money"));
             Assert.Equal("30", Text("Canvas/Win/Window/Xp"));
@@ -60,11 +66,11 @@ namespace Tests
             host.Tap("Canvas/Win/Window/ResumeButton");
             host.Wait(0.1f);
             Assert.Equal(1f, Time.timeScale);
-            Assert.False(Shown("Point(Clone)"));
-            Assert.True(Shown("World/QuestGiver2"));
+            Assert.False(Play.Shown("Point(Clone)"));
+            Assert.True(Play.Shown("World/QuestGiver2"));
             Assert.Empty(Engine.Exceptions);
         }
-    
+
         [Fact]
         public void TheMissionFollowsTheProgressOfEveryLevelKindAndCountsOnlyItsTargets()
         {
@@ -75,7 +81,7 @@ namespace Tests
             GameState.instance.AddBotKilled("QuestWolf(Clone)");
             Assert.Equal("Hunt the wolves. Killed: 2/3", Mission);
             GameState.instance.AddBotKilled("Wolf(Clone)");
-            Assert.True(Shown("Canvas/Win/Window"));
+            Assert.True(Play.Shown("Canvas/Win/Window"));
 
             Accept(Items);
             GameState.instance.GotItem("coin");
@@ -86,14 +92,18 @@ namespace Tests
             GameState.instance.GotCoin();
             Assert.Equal("Coins: 1/5", Mission);
 
-            Host host = Accept(Scores);
+            Accept(Scores);
             GameState.instance.AddScores(15);
             Assert.Equal("Scores: " + GameState.instance.Scores + "/100", Mission);
+            GameState.instance.AddScores(100);
+            Assert.True(Play.Shown("Canvas/Win/Window"));
 
-            host = Accept(ScoresTime);
+            Accept(ScoresTime);
             Assert.Equal("1:00", Text("Canvas/HUD/Timer"));
             GameState.instance.AddScores(15);
             Assert.Equal("Scores: " + GameState.instance.Scores + "/60", Mission);
+            GameState.instance.AddScores(60);
+            Assert.True(Play.Shown("Canvas/Win/Window"));
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -108,8 +118,8 @@ namespace Tests
             }
             Assert.Equal("0:00", Text("Canvas/HUD/Timer"));
             Assert.Null(Mission);
-            Assert.True(Shown("World/QuestGiver2"));
-            Assert.False(Shown("Canvas/Win/Window"));
+            Assert.True(Play.Shown("World/QuestGiver2"));
+            Assert.False(Play.Shown("Canvas/Win/Window"));
             Assert.Equal(0, GameData.Instance.moneyData.Money);
             Assert.Equal(0, Level<LevelScoresTime>().completed);
 
@@ -117,18 +127,20 @@ namespace Tests
             GameState.instance.player.Health = 0;
             host.Wait(0.1f);
             Assert.Null(Mission);
-            Assert.False(Shown("Point(Clone)"));
-            Assert.True(Shown("World/QuestGiver2"));
+            Assert.False(Play.Shown("Point(Clone)"));
+            Assert.True(Play.Shown("World/QuestGiver2"));
             Assert.Equal(0, GameData.Instance.moneyData.Money);
         }
 
         [Fact]
         public void AWinPaysTheEconomyBonusAndTheVideoPaysItOnceMore()
         {
-            Host host = Play.Game();
+            Host host = Accept(Coins);
             GameData.Instance.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel = 3;
-            Propose(Coins, host).Tap("Canvas/Quest/Window/AcceptButton");
+            int saves = Play.Log.Count(l => l.Contains("File saved"));
             for (int i = 0; i < 5; i++) GameState.instance.GotCoin();
+            Assert.Equal(saves + 1, Play.Log.Count(l => l.Contains("File saved")));
+            Assert.Equal(1, Level<LevelCollectCoins>().completed);
             Assert.Equal("34", Text("Canvas/Win/Window/Money")); // 30 + floor(30 * 3 * 0.05)
             Assert.Equal(34, GameData.Instance.moneyData.Money);
             Assert.Equal(20, GameData.Instance.skillData.GetPlayerStats().CurrentXp);
@@ -143,9 +155,9 @@ namespace Tests
             Assert.Equal("40", Text("Canvas/Win/Window/Xp"));
             Assert.Equal(68, GameData.Instance.moneyData.Money);
             Assert.Equal(40, GameData.Instance.skillData.GetPlayerStats().CurrentXp);
-            Assert.False(Shown("Canvas/Win/Window/DoubleRewardButton"));
+            Assert.False(Play.Shown("Canvas/Win/Window/DoubleRewardButton"));
         }
-    
+
         static int Popups(string text, float x, float z) => Object.FindObjectsOfType<Popup>()
             .Count(p => p.textMesh.text == text && Mathf.Abs(p.transform.position.x - x) < 2 && Mathf.Abs(p.transform.position.z - z) < 2);
 
@@ -156,33 +168,40 @@ namespace Tests
             host.Walk(12, 6); // into Mushroom1
             Assert.Equal("Mushrooms: 1/3", Mission);
             Assert.Equal(1, Popups("+1", 12, 24));
-            Assert.False(Shown("Mushroom1(Clone)"));
+            Assert.False(Play.Shown("Mushroom1(Clone)"));
             host.Walk(0, -3);
             host.Walk(0, 3);
             Assert.Equal("Mushrooms: 1/3", Mission);
 
-            Assert.True(Shown("World/Player/QuestDestroyer(Clone)"));
+            Assert.True(Play.Shown("World/Player/QuestDestroyer(Clone)"));
             host.Walk(-2, -12); // the destroyer the player carries breaks the crate at (10,0,10)
             Assert.Equal("Mushrooms: 2/3", Mission);
             Assert.Equal(1, Popups("+1", 10, 10));
             Assert.True(Play.Find<Rigidbody>("Crate(Clone)").velocity.sqrMagnitude > 0);
             host.Wait(3.5f);
-            Assert.False(Shown("Crate(Clone)"));
+            Assert.False(Play.Shown("Crate(Clone)"));
 
             host.Walk(-20, 0);
-            Assert.False(Shown("DigZone(Clone)/DigCanvas"));
+            Assert.False(Play.Shown("DigZone(Clone)/DigCanvas"));
             host.Walk(-4, 0); // into the dig zone at (-15,0,10)
             Assert.Equal("Dig", Text("DigZone(Clone)/DigCanvas/DigButton/Text"));
             host.Walk(8, 0);
-            Assert.False(Shown("DigZone(Clone)/DigCanvas"));
+            Assert.False(Play.Shown("DigZone(Clone)/DigCanvas"));
             host.Walk(-8, 0);
+            QuestCanvasInstantiate dig = Play.Find<QuestCanvasInstantiate>("DigZone(Clone)/DigCanvas");
+            LayerMask ground = dig.mask;
+            dig.mask = 0; // no ground found: nothing dug
             host.Tap("DigZone(Clone)/DigCanvas/DigButton");
-            Assert.True(Shown("Hole(Clone)"));
-            Assert.True(Shown("Canvas/Win/Window"));
+            Assert.Equal("Mushrooms: 2/3", Mission);
+            Assert.False(Play.Shown("Hole(Clone)"));
+            dig.mask = ground;
+            host.Tap("DigZone(Clone)/DigCanvas/DigButton");
+            Assert.True(Play.Shown("Hole(Clone)"));
+            Assert.True(Play.Shown("Canvas/Win/Window"));
             Assert.Contains(Play.Log, l => l.StartsWith("Sound: dig"));
             Assert.Empty(Engine.Exceptions);
         }
-    
+
         [Fact]
         public void TheCartTheSpawnerSearcherTheFinishAndTheArrowDoTheirPart()
         {
@@ -193,12 +212,12 @@ namespace Tests
             Assert.Equal(new Vector3(0, 0.5f, -0.13f), joint.connectedAnchor);
             Assert.True(Vector3.Distance(new Vector3(0, 0, 18), joint.transform.position) < 0.01f);
             Assert.False(player.isKinematic);
-            Assert.True(Shown("World/Player/QuestArrow"));
+            Assert.True(Play.Shown("World/Player/QuestArrow"));
             Assert.Equal(Quaternion.LookRotation(new Vector3(-20, -2.5f, 17)).eulerAngles.y,
                 Host.Find("World/Player/QuestArrow").transform.eulerAngles.y, 1);
             host.Walk(-17, 15); // 4.4 from the point, not in it
             host.Wait(1.3f);
-            Assert.False(Shown("World/Player/QuestArrow"));
+            Assert.False(Play.Shown("World/Player/QuestArrow"));
 
             Accept(Kill);
             Assert.Same(Object.FindObjectOfType<BotController>(), Play.Find<AnimalBot>("QuestWolf(Clone)").spawner);
@@ -206,10 +225,10 @@ namespace Tests
             host = Accept(Tutorial);
             Assert.Equal("", Mission);
             host.Walk(0, 21);
-            Assert.True(Shown("Canvas/Win/Window"));
+            Assert.True(Play.Shown("Canvas/Win/Window"));
             Assert.Empty(Engine.Exceptions);
         }
-    
+
         [Fact]
         public void PauseStopsScaledTimeUntilEitherContinueAndMenuLoadsTheMenu()
         {
@@ -219,10 +238,10 @@ namespace Tests
                 host.Tap("Canvas/HUD/PauseButton");
                 float time = Time.time;
                 host.Wait(1);
-                Assert.True(Shown("Canvas/Pause/Window"));
+                Assert.True(Play.Shown("Canvas/Pause/Window"));
                 Assert.Equal(time, Time.time);
                 host.Tap("Canvas/Pause/Window/" + resume);
-                Assert.False(Shown("Canvas/Pause/Window"));
+                Assert.False(Play.Shown("Canvas/Pause/Window"));
                 Assert.True(Time.time > time);
             }
             host.Tap("Canvas/HUD/PauseButton");
@@ -253,7 +272,7 @@ namespace Tests
             Assert.Equal(Vector3.one, Host.Find("Canvas/Map/Window").transform.localScale);
 
             host.Tap("Canvas/Map/Window/CloseButton");
-            Assert.False(Shown("Canvas/Map/Window"));
+            Assert.False(Play.Shown("Canvas/Map/Window"));
             Assert.False(Play.Find<Camera>("World/MapCamera").enabled);
             Assert.Equal(1f, Time.timeScale);
             Assert.Empty(Engine.Exceptions);

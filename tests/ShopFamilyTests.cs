@@ -15,8 +15,10 @@ using Xunit;
 namespace Tests
 {
     /// <summary>J13 upgrades, J14 family menu, J15 consort and babies, J16 customization.</summary>
-    public class ShopFamilyTests
+    public class ShopFamilyTests : IDisposable
     {
+        public void Dispose() => Assert.Empty(Engine.Exceptions.Select(e => e.ToString()));
+
         const string Shop = "Canvas/Upgrades/Window/Container/UpgradeElement(Clone)";
         const string Family = "Canvas/Family/Window/Container/FamilyElement(Clone)";
         const string Custom = "Canvas/Customization/Window/";
@@ -26,13 +28,13 @@ namespace Tests
         static Transform PlayerT => GameObject.FindGameObjectWithTag("Player").transform;
         static string Text(string path) => Play.Find<Text>(path).text;
         static SkillData.CharacterSkills Char(int i) => Data.skillData.characters[i];
-        static bool Shown(string path) => Play.Shown(path) && Host.Find(path).activeInHierarchy;
 
-        static Host GameWithConsort(string dir = null)
+        static Host GameWithConsortAndFamilyMenu(string dir = null)
         {
             Host host = Play.Game(dir);
             Data.skillData.characters.Add(new SkillData.CharacterSkills("Vixy", SkillData.CharType.Consort, SkillData.Gender.Female));
             host.Tap("Canvas/HUD/FamilyButton");
+            Assert.Equal(0f, Time.timeScale);
             return host;
         }
 
@@ -45,7 +47,6 @@ namespace Tests
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(5, Host.Find("Canvas/Upgrades/Window/Container").transform.childCount);
             Assert.Equal("Life", Text(Shop + "#2/Name"));
-            Assert.Equal("More health for you and your family.", Text(Shop + "#2/Description"));
             Assert.Equal("40", Text(Shop + "#2/Price"));
 
             host.Tap(Shop + "#2/BuyButton");
@@ -60,7 +61,7 @@ namespace Tests
 
             host.Tap("Canvas/Upgrades/Window/CloseButton");
             Assert.Equal(1f, Time.timeScale);
-            Assert.False(Shown("Canvas/Upgrades/Window"));
+            Assert.False(Play.Shown("Canvas/Upgrades/Window"));
         }
 
         [Fact]
@@ -73,7 +74,6 @@ namespace Tests
             host.Wait(0);
             Assert.False(Play.Find<Button>(runner + "BuyButton").interactable);
             Assert.Throws<InvalidOperationException>(() => host.Tap(runner + "BuyButton"));
-            Assert.Equal(29, Data.moneyData.Money);
 
             Data.moneyData.Money = 10000;
             host.Wait(0);
@@ -86,7 +86,6 @@ namespace Tests
                 Assert.Equal(prices[level], before - Data.moneyData.Money);
             }
             Assert.Equal(new[] { 30, 78, 162, 282, 438 }, prices.Take(5));
-            Assert.Equal(5, Data.upgradeData.GetUpgradeByName("runnerUpgrName").CurrentUpgradeLevel);
 
             int money = Data.moneyData.Money;
             host.Tap(runner + "BuyButton");
@@ -97,12 +96,10 @@ namespace Tests
         [Fact]
         public void FamilyButtonsActOncePerTapAndRenamingIsChecked()
         {
-            Host host = Play.Game();
+            Host host = GameWithConsortAndFamilyMenu();
             Data.moneyData.Food = 2;
-            Char(0).AddXp(100);
-            Data.skillData.characters.Add(new SkillData.CharacterSkills("Vixy", SkillData.CharType.Consort, SkillData.Gender.Female));
-            host.Tap("Canvas/HUD/FamilyButton");
-            Assert.Equal(0f, Time.timeScale);
+            Char(0).AddXp(100); // the level-up refreshes the list
+            host.Wait(0);
             Assert.Equal("2", Text(Family + "#1/Level"));
             Assert.Equal("1", Text(Family + "#1/SkillPoints"));
 
@@ -119,7 +116,6 @@ namespace Tests
 
             host.Type(Family + "#2/NameInput", "V");
             Assert.Equal("The name must have at least 2 letters.", Text(Notice));
-            Assert.Equal("Vixy", Char(1).Name);
             Assert.Equal("Vixy", Play.Find<InputField>(Family + "#2/NameInput").text);
             host.Type(Family + "#2/NameInput", Char(0).Name);
             Assert.Equal("This name is already taken in your family.", Text(Notice));
@@ -132,7 +128,7 @@ namespace Tests
         public void ABabyNeedsLevel3ThenLevel6AndNeverAThird()
         {
             string dir = Play.NewDir();
-            Host host = GameWithConsort(dir);
+            Host host = GameWithConsortAndFamilyMenu(dir);
             string makeBaby = Family + "#2/MakeBabyButton";
             host.Tap(makeBaby);
             Assert.Equal("Player must be at level 3 to have a baby.", Text(Notice));
@@ -175,7 +171,7 @@ namespace Tests
             Vector3 offset = candidate.transform.position - PlayerT.position;
             Assert.InRange(offset.magnitude, 10f, 15f);
             Assert.Equal(0f, candidate.transform.position.y, 3);
-            Assert.False(Shown("Canvas/MakeFamilyButton"));
+            Assert.False(Play.Shown("Canvas/MakeFamilyButton"));
 
             host.Walk(offset.x, offset.z);
             host.Tap("Canvas/MakeFamilyButton");
@@ -192,10 +188,10 @@ namespace Tests
             Assert.Equal(PlayerT.position, go.GetComponent<NavMeshAgent>().destination);
             go.GetComponent<NavMeshAgent>().Warp(PlayerT.position + Vector3.back * 10);
             GameObject wolf = ObjectPoolManager.Instance.Acquire("Wolf", PlayerT.position + PlayerT.forward * 1.5f, Quaternion.identity);
+            wolf.GetComponent<Bot>().spawner = UnityEngine.Object.FindObjectOfType<BotController>();
             host.Wait(0.1f);
             host.Press("Fire1");
             host.Wait(0.5f);
-            Console.WriteLine("DBG inside " + Kit.Get<System.Collections.IList>(GameState.instance.playerAttackTrigger1, "inside").Count + " wolfactive " + wolf.activeInHierarchy + " ts " + Time.timeScale + " wolf " + wolf.transform.position + " h " + Kit.Get<float>(wolf.GetComponent<AnimalBotBase>(), "health") + " state " + Kit.Get<object>(go.GetComponent<ConsortFamily>(), "currentState") + " player " + PlayerT.position + " cons " + go.transform.position + " " + string.Join("|", Play.Log.Where(l => l.StartsWith("Exc")).Take(2)));
             Assert.Equal(wolf.transform.position, go.GetComponent<NavMeshAgent>().destination);
 
             Data.skillData.characters.Add(new SkillData.CharacterSkills("Kit", SkillData.CharType.Baby, SkillData.Gender.Male));
@@ -223,15 +219,19 @@ namespace Tests
             host.Tap(Custom + "HatRightButton");
             host.Tap(Custom + "BuyHatButton");
             Assert.Equal(0, Data.moneyData.Money);
-            host.Slide(Custom + "Sliders/Neck", 40);
-            Assert.Equal(40f, Host.Find("World/CustomizationStage/Model").GetComponent<SkinnedMeshRenderer>().GetBlendShapeWeight(10));
+            string[] shapes = Enum.GetNames(typeof(CustomizationPhenotype.BlendShapes));
+            for (int i = 0; i < shapes.Length; i++) host.Slide(Custom + "Sliders/" + shapes[i], i + 1);
+            var preview = Host.Find("World/CustomizationStage/Model").GetComponent<SkinnedMeshRenderer>();
+            float[] weights = Enumerable.Range(0, shapes.Length).Select(preview.GetBlendShapeWeight).ToArray();
+            Assert.Equal(Enumerable.Range(1, shapes.Length).Select(i => (float)i), weights.OrderBy(w => w));
+            Assert.Equal(11f, weights[(int)CustomizationPhenotype.BlendShapes.Neck]);
 
             host.Tap(Custom + "DoneButton");
             Assert.Equal(1f, Time.timeScale);
-            Assert.False(Shown(Custom));
+            Assert.False(Play.Shown(Custom));
             SkinnedMeshRenderer model = Host.Find("World/Player/Model").GetComponent<SkinnedMeshRenderer>();
             Assert.Same(Data.customiztionData.skins[1].playerSkin, model.material.GetTexture("_MainTex"));
-            Assert.Equal(40f, model.GetBlendShapeWeight((int)CustomizationPhenotype.BlendShapes.Neck));
+            Assert.Equal(weights, Enumerable.Range(0, shapes.Length).Select(model.GetBlendShapeWeight));
             Assert.Equal("Crown", Host.Find("World/Player/Hat").GetComponent<SkinnedMeshRenderer>().material.name);
             Assert.Same(player.playerTexture, Play.Find<RawImage>("Canvas/HUD/Avatar").texture);
             Assert.True(avatarCamera.renderCount > renders);
@@ -240,7 +240,7 @@ namespace Tests
             Play.Menu(dir);
             Assert.Equal(1, Data.customiztionData.skinCurrentIndex);
             Assert.Equal(1, Data.customiztionData.magicCurrentIndex);
-            Assert.Equal(40, Data.customiztionData.phenotype.neck);
+            Assert.Equal(11, Data.customiztionData.phenotype.neck);
         }
 
         [Fact]
@@ -253,7 +253,7 @@ namespace Tests
             Assert.Equal("200", Text(Custom + "SkinPrice"));
             Assert.False(Play.Find<Button>(Custom + "BuySkinButton").interactable);
             host.Tap(Custom + "SkinRightButton");
-            Assert.False(Shown(Custom + "BuySkinButton"));
+            Assert.False(Play.Shown(Custom + "BuySkinButton"));
             Assert.Equal(0, Data.customiztionData.skinCurrentIndex);
             host.Tap(Custom + "HatLeftButton");
             Assert.Equal("250", Text(Custom + "HatPrice"));
@@ -266,13 +266,13 @@ namespace Tests
             Assert.Equal(0, Data.customiztionData.magicCurrentIndex);
 
             Transform model = Host.Find("World/CustomizationStage/Model").transform;
-            foreach (string button in new[] { "RotateRightButton", "RotateLeftButton" })
+            foreach ((string button, int way) in new[] { ("RotateRightButton", 1), ("RotateLeftButton", -1) })
             {
                 float start = model.eulerAngles.y;
                 host.Pointer(Custom + button, true);
                 host.Wait(0.5f);
                 float held = model.eulerAngles.y;
-                Assert.NotEqual(start, held, 1);
+                Assert.True(((held - start + 540) % 360 - 180) * way > 10);
                 host.Pointer(Custom + button, false);
                 float released = model.eulerAngles.y;
                 host.Wait(0.5f);

@@ -26,6 +26,13 @@ namespace UnityStandardAssets.CrossPlatformInput
             return buttonDownFrames.TryGetValue(name, out frame) && frame == Time.frameCount;
         }
 
+        // A new run of the application starts with no axis tilted and no button down.
+        public static void Reset()
+        {
+            axes.Clear();
+            buttonDownFrames.Clear();
+        }
+
         // Called between frames: the button is down during the next frame (frameCount grows at its start).
         public static void SetButtonDown(string name)
         {

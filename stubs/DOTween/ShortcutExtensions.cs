@@ -15,28 +15,19 @@ namespace DG.Tweening
                 t => target.localScale = from + (to - from) * t);
         }
 
-        public static Tweener DOScaleX(this Transform target, float endValue, float duration)
-        {
-            float from = 0f;
-            return new Tweener(target, duration,
-                () => from = target.localScale.x,
-                t =>
-                {
-                    Vector3 scale = target.localScale;
-                    scale.x = from + (endValue - from) * t;
-                    target.localScale = scale;
-                });
-        }
+        public static Tweener DOScaleX(this Transform target, float endValue, float duration) => DOScaleAxis(target, 0, endValue, duration);
 
-        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration) => DOScaleAxis(target, 1, endValue, duration);
+
+        static Tweener DOScaleAxis(Transform target, int axis, float endValue, float duration)
         {
             float from = 0f;
             return new Tweener(target, duration,
-                () => from = target.localScale.y,
+                () => from = target.localScale[axis],
                 t =>
                 {
                     Vector3 scale = target.localScale;
-                    scale.y = from + (endValue - from) * t;
+                    scale[axis] = from + (endValue - from) * t;
                     target.localScale = scale;
                 });
         }
