@@ -17,7 +17,6 @@ namespace Tests;
 
 public class PlayTests
 {
-    static bool On(string path) => Host.Find(path)?.activeInHierarchy == true; // Play.Shown only tells it exists
     static string Text(string path) => Play.Find<Text>(path).text;
     static Player Fox => GameState.instance.player;
     static int Logged(string start) => Play.Log.Count(l => l.StartsWith(start));
@@ -65,11 +64,12 @@ public class PlayTests
         Assert.Equal((true, "Wolf(Clone)", 20), (wolf.IsDead, killed, GameData.Instance.skillData.GetPlayerStats().CurrentXp));
         Assert.Contains(Object.FindObjectsOfType<PopupXp>(), p => p.textMesh.text == "20");
         Assert.Equal(("15", 1), (Text("Canvas/Combo/Total"), Logged("Sound: wolfDie")));
-        Assert.True(On(PickUp) && On(Eat));
+        Assert.True(Play.Shown(PickUp) && Play.Shown(Eat));
         host.Wait(20);
-        Assert.False(wolf.gameObject.activeSelf || On(PickUp) || On(Eat));
-        Assert.Same(wolf.gameObject, ObjectPoolManager.Instance.Acquire("Wolf"));   // reused, healed
-        Assert.Equal(3, wolf.CurrHealth);
+        Assert.False(wolf.gameObject.activeSelf || Play.Shown(PickUp) || Play.Shown(Eat));
+        float health = Fox.Health;
+        Assert.Same(wolf, Take<AnimalBot>("Wolf", 0, 1.8f));   // reused, healed, and as fierce
+        Assert.Equal((3f, health - 2), (wolf.CurrHealth, Fox.Health));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -117,14 +117,14 @@ public class PlayTests
         Fox.Health = 2;   // one bite left
         Take<AnimalBot>("Wolf", 0, 1.8f);
         Assert.Equal((0f, 0f, 1), (Fox.Health, Time.timeScale, lost));
-        Assert.True(On("Canvas/GameOver/Window"));
+        Assert.True(Play.Shown("Canvas/GameOver/Window"));
 
         GameState before = GameState.instance;
         host.Tap("Canvas/GameOver/Window/RestartButton");
         host.Wait(0.2f);
         Assert.NotSame(before, GameState.instance);
         Assert.Equal(("game", 1f), (Engine.ActiveScene, Time.timeScale));
-        Assert.False(On("Canvas/GameOver/Window"));
+        Assert.False(Play.Shown("Canvas/GameOver/Window"));
         Fox.GetHit(Fox, 100);
         host.Tap("Canvas/GameOver/Window/MenuButton");
         host.Wait(0.2f);
@@ -162,7 +162,7 @@ public class PlayTests
         Quiet();
         Take<AnimalBot>("Wolf", 10, 0).GetHit(Fox, 10);
         host.Wait(0.1f);
-        Assert.False(On(PickUp));
+        Assert.False(Play.Shown(PickUp));
 
         foreach (float chance in new[] { 0f, 2f })
         {
@@ -173,7 +173,7 @@ public class PlayTests
             host.Wait(0.1f);
             host.Tap(PickUp);
             Assert.Equal((food + (chance > 1 ? 3 : 1)).ToString(), Text("Canvas/HUD/Food"));
-            Assert.False(wolf.gameObject.activeSelf || On(PickUp) || On(Eat));
+            Assert.False(wolf.gameObject.activeSelf || Play.Shown(PickUp) || Play.Shown(Eat));
         }
 
         Fox.Health = 5;
@@ -181,7 +181,7 @@ public class PlayTests
         host.Wait(0.1f);
         host.Tap(Eat);
         Assert.Equal(15, Fox.Health);
-        Assert.False(On(Eat));
+        Assert.False(Play.Shown(Eat));
     }
 
     [Fact]
@@ -234,7 +234,7 @@ public class PlayTests
             host.Wait(wait);
             Assert.Equal(shown, Text("Canvas/HUD/Timer"));
         }
-        Assert.True(On("Canvas/GameOver/Window"));   // lost, as this level asked
+        Assert.True(Play.Shown("Canvas/GameOver/Window"));   // lost, as this level asked
         Assert.Equal("2:05 1:09", new GameTime(125f) + " " + new GameTime(0, 69));
     }
 

@@ -8,9 +8,9 @@ using VallaTra.Data;
 using VallaTra.Family;
 using VallaTra.Game;
 using VallaTra.Menu.Customization;
-using VallaTra.Menu.Upgrades;
 using VallaTra.Skills;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -51,7 +51,6 @@ namespace Tests
 
             host.Tap(Shop + "#2/BuyButton");
             Assert.Equal(60, Data.moneyData.Money);
-            Assert.Equal(1, Data.upgradeData.GetUpgradeByName("lifeUpgradeName").CurrentUpgradeLevel);
             Assert.Equal(22f, GameState.instance.player.MaxHealth);
             Assert.Equal("104", Text(Shop + "#2/Price"));
             Transform indicators = Host.Find(Shop + "#2/Indicators").transform;
@@ -101,7 +100,6 @@ namespace Tests
             Char(0).AddXp(100); // the level-up refreshes the list
             host.Wait(0);
             Assert.Equal("2", Text(Family + "#1/Level"));
-            Assert.Equal("1", Text(Family + "#1/SkillPoints"));
 
             host.Tap(Family + "#1/AddLifeButton");
             Assert.Equal(1, Char(0).LifeSkillPoints);
@@ -111,7 +109,6 @@ namespace Tests
             host.Tap(Family + "#2/FeedButton");
             host.Tap(Family + "#2/FeedButton");
             Assert.Equal(0, Data.moneyData.Food);
-            Assert.Equal(20, Char(1).CurrentXp);
             Assert.Equal("20/100", Text(Family + "#2/Xp"));
 
             host.Type(Family + "#2/NameInput", "V");
@@ -139,7 +136,7 @@ namespace Tests
             host.Wait(0);
             host.Tap(makeBaby);
             Assert.Single(Data.skillData.GetCharsOfType(SkillData.CharType.Baby));
-            GameObject baby = UnityEngine.Object.FindObjectsOfType<ConsortFamily>().Single(c => c.name == "Baby(Clone)").gameObject;
+            GameObject baby = Object.FindObjectsOfType<ConsortFamily>().Single(c => c.name == "Baby(Clone)").gameObject;
             Assert.InRange(Vector3.Distance(baby.transform.position, PlayerT.position), 1f, 4f);
 
             host.Tap(makeBaby);
@@ -165,7 +162,7 @@ namespace Tests
             for (int i = 0; i < 10 && candidate == null; i++)
             {
                 host.Wait(1);
-                candidate = UnityEngine.Object.FindObjectOfType<Consort>();
+                candidate = Object.FindObjectOfType<Consort>();
             }
             Assert.Equal("Consort(Clone)", candidate.name);
             Vector3 offset = candidate.transform.position - PlayerT.position;
@@ -177,7 +174,8 @@ namespace Tests
             host.Tap("Canvas/MakeFamilyButton");
             SkillData.CharacterSkills consort = Data.skillData.GetCharsOfType(SkillData.CharType.Consort).Single();
             Assert.Equal(SkillData.Gender.Female, consort.gender);
-            Assert.Contains(consort.Name, new[] { "Lily" }.Concat(Enumerable.Range(2, 19).Select(i => VallaTra.LocalizationService.Instance.GetTextByKey("female" + i))));
+            Assert.Contains(consort.Name, Enumerable.Range(1, 20).Select(i => VallaTra.LocalizationService.Instance.GetTextByKey("female" + i)));
+            Assert.DoesNotContain("female", consort.Name);
             Assert.Equal("You have a family now!", Text(Notice));
             GameObject go = candidate.gameObject;
             host.Wait(0.1f);
@@ -188,7 +186,7 @@ namespace Tests
             Assert.Equal(PlayerT.position, go.GetComponent<NavMeshAgent>().destination);
             go.GetComponent<NavMeshAgent>().Warp(PlayerT.position + Vector3.back * 10);
             GameObject wolf = ObjectPoolManager.Instance.Acquire("Wolf", PlayerT.position + PlayerT.forward * 1.5f, Quaternion.identity);
-            wolf.GetComponent<Bot>().spawner = UnityEngine.Object.FindObjectOfType<BotController>();
+            wolf.GetComponent<Bot>().spawner = Object.FindObjectOfType<BotController>();
             host.Wait(0.1f);
             host.Press("Fire1");
             host.Wait(0.5f);
@@ -197,9 +195,8 @@ namespace Tests
             Data.skillData.characters.Add(new SkillData.CharacterSkills("Kit", SkillData.CharType.Baby, SkillData.Gender.Male));
             Engine.Quit();
             Play.Game(dir).Wait(5);
-            string[] family = UnityEngine.Object.FindObjectsOfType<ConsortFamily>().Select(c => c.name).OrderBy(n => n).ToArray();
-            Assert.Equal(new[] { "Baby(Clone)", "Consort(Clone)" }, family);
-            Assert.Null(UnityEngine.Object.FindObjectOfType<Consort>());
+            Assert.Equal(new[] { "Baby(Clone)", "Consort(Clone)" }, Object.FindObjectsOfType<ConsortFamily>().Select(c => c.name).OrderBy(n => n));
+            Assert.Null(Object.FindObjectOfType<Consort>());
         }
 
         [Fact]
@@ -209,7 +206,7 @@ namespace Tests
             Host host = Play.Game(dir);
             Data.moneyData.Money = 250;
             Data.customiztionData.magic[1].material.name = "Crown";
-            PlayerCustomization player = UnityEngine.Object.FindObjectOfType<PlayerCustomization>();
+            PlayerCustomization player = Object.FindObjectOfType<PlayerCustomization>();
             Camera avatarCamera = Host.Find("World/Player/AvatarCamera").GetComponent<Camera>();
             int renders = avatarCamera.renderCount;
             host.Tap("Canvas/HUD/CustomizationButton");

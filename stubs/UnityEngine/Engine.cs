@@ -349,8 +349,8 @@ namespace UnityEngine
             if (Time.frameCount <= c.lastFrame) return false;
             switch (c.wait)
             {
-                case WaitForSeconds _: return Time.time >= c.until;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= c.until;
+                case WaitForSeconds _: return Time.time + 1e-4f >= c.until; // a frame's float rounding is not a frame late
+                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup + 1e-4f >= c.until;
                 case WaitUntil u: return u.predicate();
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;

@@ -111,7 +111,7 @@ namespace VallaTra.Game
 		private void OnEnable()
 		{
 			CurrHealth = health;
-			enemy = null;
+			enemy = FindObjectOfType<Player>();
 		}
 
 		IEnumerator EnableAgent()
