@@ -14,8 +14,6 @@ namespace Tests
     {
         const string Panel = "Canvas/FirstLaunch/Window", Window = Panel + "/", Message = "Canvas/Message/Window/";
 
-        static bool On(string path) => Host.Find(path) != null && Host.Find(path).activeInHierarchy;
-        static string Text(string path) => Play.Find<Text>(path).text;
         static SkillData.CharacterSkills Me => GameData.Instance.skillData.GetPlayerStats();
 
         static Host PlayTapped(string dir)
@@ -31,23 +29,23 @@ namespace Tests
         {
             string dir = Play.NewDir();
             var host = PlayTapped(dir);
-            Assert.True(On(Panel));
+            Assert.True(Play.Shown(Panel));
             Assert.Equal(0f, Time.timeScale);
 
             host.Type(Window + "NameInput", "Rusty");
             host.Tap(Window + "FemaleButton");
             host.Tap(Window + "StartButton");
-            Assert.False(On(Panel));
+            Assert.False(Play.Shown(Panel));
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal("Rusty", Me.Name);
             Assert.Equal(SkillData.Gender.Female, Me.gender);
             host.Wait(1.1f);
-            Assert.Equal("Move the joystick to walk around.", Text(Message + "Text"));
+            Assert.Equal("Move the joystick to walk around.", Play.Text(Message + "Text"));
 
             PlayTapped(dir); // no quit: what the start button saved
             Assert.False(GameData.Instance.customiztionData.firstLaunch);
             Assert.Equal("Rusty", Me.Name);
-            Assert.False(On(Panel));
+            Assert.False(Play.Shown(Panel));
             Assert.Equal(1f, Time.timeScale);
         }
 
@@ -66,14 +64,14 @@ namespace Tests
                 if (name == "") host.Tap(Window + "MaleButton");
                 host.Type(Window + "NameInput", name);
                 host.Tap(Window + "StartButton");
-                Assert.Equal(error, Text("Canvas/Notice/Window/Text"));
-                Assert.True(On(Panel));
+                Assert.Equal(error, Play.Text("Canvas/Notice/Window/Text"));
+                Assert.True(Play.Shown(Panel));
                 Assert.Equal(0f, Time.timeScale);
                 Assert.True(GameData.Instance.customiztionData.firstLaunch);
             }
             host.Type(Window + "NameInput", "Vi");
             host.Tap(Window + "StartButton");
-            Assert.False(On(Panel));
+            Assert.False(Play.Shown(Panel));
             Assert.Equal(SkillData.Gender.Male, Me.gender);
         }
 
@@ -85,22 +83,22 @@ namespace Tests
             GameData.Instance.customiztionData.firstLaunch = false;
             host.Tap("Canvas/Main/PlayButton");
             host.Wait(1.3f);
-            Assert.Equal("Move the joystick to walk around.", Text(Message + "Text"));
+            Assert.Equal("Move the joystick to walk around.", Play.Text(Message + "Text"));
             Assert.Equal(0f, Time.timeScale);
 
             host.Tap(Message + "CloseButton");
             host.Axis("Horizontal", 0.3f); // the handle travels 15 of the 25 units
             host.Wait(1.2f);
-            Assert.False(On("Canvas/Message/Window"));
+            Assert.False(Play.Shown("Canvas/Message/Window"));
             host.Axis("Horizontal", 0.6f); // 30
             host.Axis("Horizontal", 0);
             host.Wait(1.1f);
-            Assert.Equal("Press the attack button to attack.", Text(Message + "Text"));
+            Assert.Equal("Press the attack button to attack.", Play.Text(Message + "Text"));
 
             host.Tap(Message + "CloseButton");
             host.Press("Fire1");
             host.Wait(1.1f);
-            Assert.Equal("Press the jump button to jump.", Text(Message + "Text"));
+            Assert.Equal("Press the jump button to jump.", Play.Text(Message + "Text"));
             host.Tap(Message + "CloseButton");
             host.Press("Jump");
             host.Wait(1.1f);
@@ -109,12 +107,12 @@ namespace Tests
                 host.Tap(Message + close);
                 host.Wait(0.4f);
             }
-            Assert.Equal("Open the family menu.", Text(Message + "Text"));
+            Assert.Equal("Open the family menu.", Play.Text(Message + "Text"));
             host.Tap(Message + "CloseButton"); // waits for the family button, not a close
             host.Wait(0.4f);
-            Assert.Equal("Open the family menu.", Text(Message + "Text"));
+            Assert.Equal("Open the family menu.", Play.Text(Message + "Text"));
             host.Tap("Canvas/HUD/FamilyButton");
-            Assert.Equal("Here you can see your family and their skills. Close the menu.", Text(Message + "Text"));
+            Assert.Equal("Here you can see your family and their skills. Close the menu.", Play.Text(Message + "Text"));
             host.Tap("Canvas/Family/Window/CloseButton");
             host.Wait(0.4f);
             for (int i = 0; i < 4; i++)
@@ -123,13 +121,13 @@ namespace Tests
                 host.Tap(Message + "CloseButton");
                 host.Wait(0.4f);
             }
-            Assert.False(On("Canvas/Message/Window"));
+            Assert.False(Play.Shown("Canvas/Message/Window"));
             Assert.Equal(1f, Time.timeScale);
 
             host = PlayTapped(dir);
             Assert.False(GameData.Instance.customiztionData.showTutorial);
             host.Wait(1.5f);
-            Assert.False(On("Canvas/Message/Window"));
+            Assert.False(Play.Shown("Canvas/Message/Window"));
         }
 
         [Fact]
@@ -139,15 +137,15 @@ namespace Tests
             GameMessage message = Object.FindObjectOfType<GameMessage>();
             typeof(GameMessage).GetMethod("ShowSequenceWithPause", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(message, new object[] { new[] { "tutorial1", "tutorial2", "tutorial3" }, "", 0 });
-            Assert.Equal("Move the joystick to walk around.", Text(Message + "Text"));
+            Assert.Equal("Move the joystick to walk around.", Play.Text(Message + "Text"));
             host.Tap(Message + "CloseButton2");
-            Assert.Equal("Press the attack button to attack.", Text(Message + "Text"));
+            Assert.Equal("Press the attack button to attack.", Play.Text(Message + "Text"));
             host.Tap(Message + "CloseButton");
-            Assert.Equal("Press the jump button to jump.", Text(Message + "Text"));
+            Assert.Equal("Press the jump button to jump.", Play.Text(Message + "Text"));
             Assert.Equal(0f, Time.timeScale);
             host.Tap(Message + "CloseButton");
             host.Wait(0.1f);
-            Assert.False(On("Canvas/Message/Window"));
+            Assert.False(Play.Shown("Canvas/Message/Window"));
             Assert.Equal(1f, Time.timeScale);
         }
 
@@ -158,17 +156,17 @@ namespace Tests
             var host = Play.Game(dir);
             Me.Name = "Rusty";
             Me.AddXp(130);
-            Assert.True(On("Canvas/LevelUp/Window"));
-            Assert.Equal("Rusty reached level 2", Text("Canvas/LevelUp/Window/Message"));
-            Assert.Equal("150", Text("Canvas/LevelUp/Window/NextLevelXp"));
+            Assert.True(Play.Shown("Canvas/LevelUp/Window"));
+            Assert.Equal("Rusty reached level 2", Play.Text("Canvas/LevelUp/Window/Message"));
+            Assert.Equal("150", Play.Text("Canvas/LevelUp/Window/NextLevelXp"));
             Assert.Equal(0.2f, ((RectTransform)Host.Find("Canvas/HUD/XpBar").transform).anchorMax.x, 3);
             Assert.Equal(0f, Time.timeScale);
             host.Wait(0.8f);
             host.Tap("Canvas/LevelUp/Window/CloseButton");
-            Assert.True(On("Canvas/LevelUp/Window"));
+            Assert.True(Play.Shown("Canvas/LevelUp/Window"));
             host.Wait(0.3f);
             host.Tap("Canvas/LevelUp/Window/CloseButton");
-            Assert.False(On("Canvas/LevelUp/Window"));
+            Assert.False(Play.Shown("Canvas/LevelUp/Window"));
             Assert.Equal(1f, Time.timeScale);
 
             Play.Menu(dir); // no quit: what the level up saved

@@ -14,24 +14,22 @@ namespace Tests
         const string Quality = "Canvas/Settings/Quality/", Sound = "Canvas/Settings/Sound/";
         const string Get = "Canvas/Prizes/GetButton";
 
-        static bool On(string path) => Host.Find(path) != null && Host.Find(path).activeInHierarchy;
-        static string Text(string path) => Play.Find<Text>(path).text;
         static int Money => GameData.Instance.moneyData.Money;
 
         [Fact]
         public void NavigationOpensTheMainScreenAndBackReturnsToIt()
         {
             var host = Play.Menu();
-            Assert.True(On("Canvas/Main") && On("Canvas/TopBar"));
-            Assert.False(On("Canvas/Prizes"));
+            Assert.True(Play.Shown("Canvas/Main") && Play.Shown("Canvas/TopBar"));
+            Assert.False(Play.Shown("Canvas/Prizes"));
             for (int i = 0; i < 2; i++)
             {
                 host.Tap("Canvas/Main/PrizesButton");
-                Assert.True(On("Canvas/Prizes") && On("Canvas/TopBar"));
-                Assert.False(On("Canvas/Main"));
+                Assert.True(Play.Shown("Canvas/Prizes") && Play.Shown("Canvas/TopBar"));
+                Assert.False(Play.Shown("Canvas/Main"));
                 host.Tap("Canvas/Prizes/BackButton");
-                Assert.True(On("Canvas/Main") && On("Canvas/TopBar"));
-                Assert.False(On("Canvas/Prizes"));
+                Assert.True(Play.Shown("Canvas/Main") && Play.Shown("Canvas/TopBar"));
+                Assert.False(Play.Shown("Canvas/Prizes"));
             }
         }
 
@@ -42,20 +40,20 @@ namespace Tests
             var host = Play.Menu(dir);
             PlayerPrefs.SetInt("indQual", 5);
             host.Tap("Canvas/Main/SettingsButton");
-            Assert.Equal("Ultra", Text(Quality + "Label"));
+            Assert.Equal("Ultra", Play.Text(Quality + "Label"));
             host.Tap(Quality + "RightButton");
-            Assert.Equal("Very Low", Text(Quality + "Label"));
+            Assert.Equal("Very Low", Play.Text(Quality + "Label"));
             Assert.Equal(0, QualitySettings.GetQualityLevel());
             host.Tap(Quality + "LeftButton");
-            Assert.Equal("Ultra", Text(Quality + "Label"));
+            Assert.Equal("Ultra", Play.Text(Quality + "Label"));
             host.Tap(Quality + "LeftButton");
-            Assert.Equal("Very High", Text(Quality + "Label"));
+            Assert.Equal("Very High", Play.Text(Quality + "Label"));
             host.Quit();
 
             host = Play.Menu(dir);
             QualitySettings.SetQualityLevel(0);
             host.Tap("Canvas/Main/SettingsButton");
-            Assert.Equal("Very High", Text(Quality + "Label"));
+            Assert.Equal("Very High", Play.Text(Quality + "Label"));
             Assert.Equal(4, QualitySettings.GetQualityLevel());
         }
 
@@ -65,12 +63,12 @@ namespace Tests
             string dir = Play.NewDir();
             var host = Play.Menu(dir);
             host.Tap("Canvas/Main/SettingsButton");
-            Assert.Equal("On", Text(Sound + "Label"));
+            Assert.Equal("On", Play.Text(Sound + "Label"));
             Assert.Equal(1f, AudioListener.volume);
             foreach (string state in new[] { "Off", "On", "Off" })
             {
                 host.Tap(Sound + (state == "On" ? "LeftButton" : "RightButton"));
-                Assert.Equal(state, Text(Sound + "Label"));
+                Assert.Equal(state, Play.Text(Sound + "Label"));
                 Assert.Equal(state == "On" ? 1f : 0f, AudioListener.volume);
             }
             host.Quit();
@@ -78,10 +76,10 @@ namespace Tests
             AudioListener.volume = 1;
             host = Play.Menu(dir);
             host.Tap("Canvas/Main/SettingsButton");
-            Assert.Equal("Off", Text(Sound + "Label"));
+            Assert.Equal("Off", Play.Text(Sound + "Label"));
             Assert.Equal(0f, AudioListener.volume);
             host.Tap(Sound + "LeftButton");
-            Assert.Equal("On", Text(Sound + "Label"));
+            Assert.Equal("On", Play.Text(Sound + "Label"));
             Assert.Equal("On", PlayerPrefs.GetString("sndState"));
         }
 
@@ -95,14 +93,14 @@ namespace Tests
             host.Wait(1.1f);
             host.Tap(Get);
 
-            Assert.True(On("Canvas/Prizes/Reward"));
-            int prize = int.Parse(Text("Canvas/Prizes/Reward/Prize"));
+            Assert.True(Play.Shown("Canvas/Prizes/Reward"));
+            int prize = int.Parse(Play.Text("Canvas/Prizes/Reward/Prize"));
             Assert.InRange(prize, 20, 59);
             Assert.Equal(10 + prize, Money);
             host.Tap("Canvas/Prizes/Reward/CloseButton");
-            Assert.False(On("Canvas/Prizes/Reward"));
+            Assert.False(Play.Shown("Canvas/Prizes/Reward"));
             host.Wait(1.1f);
-            Assert.StartsWith("59:", Text("Canvas/Prizes/TimeLeft"));
+            Assert.StartsWith("59:", Play.Text("Canvas/Prizes/TimeLeft"));
             Assert.Throws<InvalidOperationException>(() => host.Tap(Get));
             Assert.Equal(10 + prize, Money);
         }
@@ -115,7 +113,7 @@ namespace Tests
             host.Tap("Canvas/Main/PrizesButton");
             host.Wait(1.1f);
             var manager = UnityEngine.Object.FindObjectOfType<FreePrizeManager>();
-            Assert.StartsWith("44:", Text("Canvas/Prizes/TimeLeft"));
+            Assert.StartsWith("44:", Play.Text("Canvas/Prizes/TimeLeft"));
             Assert.InRange(manager.imageBackground.fillAmount, 0.25f, 0.26f);
             Assert.Equal(manager.imageBackground.fillAmount, manager.freePrizeIcon.fillAmount);
             Assert.Throws<InvalidOperationException>(() => host.Tap(Get));
@@ -127,12 +125,12 @@ namespace Tests
             host.Wait(1.1f);
             host.Tap("Canvas/Main/PrizesButton");
             Assert.True(Play.Find<Button>(Get).interactable);
-            Assert.Equal("", Text("Canvas/Prizes/TimeLeft"));
+            Assert.Equal("", Play.Text("Canvas/Prizes/TimeLeft"));
 
             PlayerPrefs.SetString("freePrize", DateTime.Now.AddHours(5).ToString());
             host.Wait(2.1f);
             Assert.True(DateTime.Parse(PlayerPrefs.GetString("freePrize")) <= DateTime.Now);
-            Assert.StartsWith("59:", Text("Canvas/Prizes/TimeLeft"));
+            Assert.StartsWith("59:", Play.Text("Canvas/Prizes/TimeLeft"));
             Assert.False(Play.Find<Button>(Get).interactable);
         }
 
@@ -153,11 +151,11 @@ namespace Tests
             Engine.Quit();
 
             Play.Menu(dir);
-            Assert.Equal("77", Text("Canvas/TopBar/Money"));
+            Assert.Equal("77", Play.Text("Canvas/TopBar/Money"));
             GameData.Instance.moneyData.Money += 5;
-            Assert.Equal("82", Text("Canvas/TopBar/Money"));
+            Assert.Equal("82", Play.Text("Canvas/TopBar/Money"));
             GameData.Instance.moneyData.Money -= 80;
-            Assert.Equal("2", Text("Canvas/TopBar/Money"));
+            Assert.Equal("2", Play.Text("Canvas/TopBar/Money"));
         }
 
         [Fact]
@@ -167,7 +165,7 @@ namespace Tests
             var host = Play.Menu(dir);
             host.Tap("Canvas/Main/VideoButton");
             Assert.Equal(40, Money);
-            Assert.Equal("40", Text("Canvas/TopBar/Money"));
+            Assert.Equal("40", Play.Text("Canvas/TopBar/Money"));
             GameData.Instance.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel = 2;
             host.Tap("Canvas/Main/VideoButton");
             Assert.Equal(120, Money);

@@ -40,5 +40,6 @@ namespace Tests
 
         public static T Find<T>(string path) where T : Component => Host.Find(path).GetComponent<T>();
         public static bool Shown(string path) => Host.Find(path) != null && Host.Find(path).activeInHierarchy;
+        public static string Text(string path) => Find<UnityEngine.UI.Text>(path).text;
     }
 }

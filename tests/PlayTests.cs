@@ -17,7 +17,6 @@ namespace Tests;
 
 public class PlayTests
 {
-    static string Text(string path) => Play.Find<Text>(path).text;
     static Player Fox => GameState.instance.player;
     static int Logged(string start) => Play.Log.Count(l => l.StartsWith(start));
     const string PickUp = "Canvas/HUD/PickUpFoodButton", Eat = "Canvas/HUD/EatFoodButton";
@@ -63,7 +62,7 @@ public class PlayTests
         host.Wait(0.1f);
         Assert.Equal((true, "Wolf(Clone)", 20), (wolf.IsDead, killed, GameData.Instance.skillData.GetPlayerStats().CurrentXp));
         Assert.Contains(Object.FindObjectsOfType<PopupXp>(), p => p.textMesh.text == "20");
-        Assert.Equal(("15", 1), (Text("Canvas/Combo/Total"), Logged("Sound: wolfDie")));
+        Assert.Equal(("15", 1), (Play.Text("Canvas/Combo/Total"), Logged("Sound: wolfDie")));
         Assert.True(Play.Shown(PickUp) && Play.Shown(Eat));
         host.Wait(20);
         Assert.False(wolf.gameObject.activeSelf || Play.Shown(PickUp) || Play.Shown(Eat));
@@ -172,7 +171,7 @@ public class PlayTests
             wolf.GetHit(Fox, 10);
             host.Wait(0.1f);
             host.Tap(PickUp);
-            Assert.Equal((food + (chance > 1 ? 3 : 1)).ToString(), Text("Canvas/HUD/Food"));
+            Assert.Equal((food + (chance > 1 ? 3 : 1)).ToString(), Play.Text("Canvas/HUD/Food"));
             Assert.False(wolf.gameObject.activeSelf || Play.Shown(PickUp) || Play.Shown(Eat));
         }
 
@@ -193,11 +192,11 @@ public class PlayTests
         GameObject coin = Take<Transform>("Coin", 0, 2).gameObject;
         host.Walk(0, 1);
         Assert.False(coin.activeSelf);
-        Assert.Equal(("1", 5, 1), (Text("Canvas/HUD/Coins"), GameState.instance.Scores, coins));
+        Assert.Equal(("1", 5, 1), (Play.Text("Canvas/HUD/Coins"), GameState.instance.Scores, coins));
         Assert.Contains(Object.FindObjectsOfType<Popup>(), p => p.textMesh.text == "+1");
         Assert.Same(coin, Take<Transform>("Coin", 0, 4).gameObject);
         host.Walk(0, 2);
-        Assert.Equal("2", Text("Canvas/HUD/Coins"));
+        Assert.Equal("2", Play.Text("Canvas/HUD/Coins"));
 
         Fox.Health = 5;
         Assert.False(Take<Transform>("HealthPack", 0, 3).gameObject.activeSelf);
@@ -214,12 +213,12 @@ public class PlayTests
         GameState.instance.AddScores(15);
         host.Wait(1);
         GameState.instance.AddScores(15);
-        Assert.Equal(("45", "2"), (Text("Canvas/Combo/Total"), Text("Canvas/Combo/Hit/Count")));
+        Assert.Equal(("45", "2"), (Play.Text("Canvas/Combo/Total"), Play.Text("Canvas/Combo/Hit/Count")));
         host.Wait(2.1f);
         GameState.instance.scoresMultilplier = 2;
         GameState.instance.AddScores(5);
         host.Wait(0.1f);
-        Assert.Equal(("55", "1"), (Text("Canvas/Combo/Total"), Text("Canvas/Combo/Hit/Count")));
+        Assert.Equal(("55", "1"), (Play.Text("Canvas/Combo/Total"), Play.Text("Canvas/Combo/Hit/Count")));
         Assert.Equal(new[] { 15, 45, 55 }, level);
         Assert.Equal(55, Object.FindObjectOfType<ScoreCounter>().GetCurrentScores());
     }
@@ -232,7 +231,7 @@ public class PlayTests
         foreach (var (wait, shown) in new[] { (0.1f, "1:05"), (1f, "1:04"), (66f, "0:00") })
         {
             host.Wait(wait);
-            Assert.Equal(shown, Text("Canvas/HUD/Timer"));
+            Assert.Equal(shown, Play.Text("Canvas/HUD/Timer"));
         }
         Assert.True(Play.Shown("Canvas/GameOver/Window"));   // lost, as this level asked
         Assert.Equal("2:05 1:09", new GameTime(125f) + " " + new GameTime(0, 69));

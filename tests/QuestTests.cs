@@ -29,15 +29,14 @@ namespace Tests
             return host;
         }
 
-        static string Text(string path) => Play.Find<Text>(path).text;
-        static string Mission => Play.Find<Text>("Canvas/Quest/Mission").enabled ? Text("Canvas/Quest/Mission") : null;
+        static string Mission => Play.Find<Text>("Canvas/Quest/Mission").enabled ? Play.Text("Canvas/Quest/Mission") : null;
         static Level Level<T>() => GameData.Instance.levelData.levels.OfType<T>().Cast<Level>().Single();
 
         [Fact]
         public void AQuestGiverProposesALevelAndTheWonQuestPaysAndEnds()
         {
             Host host = Propose(Kill);
-            Assert.Equal("Wolves are troubling the forest. Hunt down 3 of them!", Text("Canvas/Quest/Window/Text"));
+            Assert.Equal("Wolves are troubling the forest. Hunt down 3 of them!", Play.Text("Canvas/Quest/Window/Text"));
             Assert.Equal(0f, Time.timeScale);
             host.Tap("Canvas/Quest/Window/CancelButton");
             Assert.Equal(1f, Time.timeScale);
@@ -46,7 +45,7 @@ namespace Tests
             Assert.False(Play.Shown("QuestWolf(Clone)"));
 
             Propose(ReachPoint, host);
-            Assert.Equal("Someone is waiting for you. Find the marked place!", Text("Canvas/Quest/Window/Text"));
+            Assert.Equal("Someone is waiting for you. Find the marked place!", Play.Text("Canvas/Quest/Window/Text"));
             host.Tap("Canvas/Quest/Window/AcceptButton");
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal("Reach the marked place", Mission);
@@ -56,8 +55,8 @@ namespace Tests
             host.Walk(-20, 17);
             Assert.True(Play.Shown("Canvas/Win/Window"));
             Assert.Equal(0f, Time.timeScale);
-            Assert.Equal("40", Text("Canvas/Win/Window/Money"));
-            Assert.Equal("30", Text("Canvas/Win/Window/Xp"));
+            Assert.Equal("40", Play.Text("Canvas/Win/Window/Money"));
+            Assert.Equal("30", Play.Text("Canvas/Win/Window/Xp"));
             Assert.Equal(40, GameData.Instance.moneyData.Money);
             Assert.Equal(1, Level<LevelReachPoint>().completed);
             Assert.Null(Mission);
@@ -99,7 +98,7 @@ namespace Tests
             Assert.True(Play.Shown("Canvas/Win/Window"));
 
             Accept(ScoresTime);
-            Assert.Equal("1:00", Text("Canvas/HUD/Timer"));
+            Assert.Equal("1:00", Play.Text("Canvas/HUD/Timer"));
             GameState.instance.AddScores(15);
             Assert.Equal("Scores: " + GameState.instance.Scores + "/60", Mission);
             GameState.instance.AddScores(60);
@@ -116,7 +115,7 @@ namespace Tests
                 Assert.True(i > 59 || Mission != null);
                 GameState.instance.player.Health = GameState.instance.player.MaxHealth;
             }
-            Assert.Equal("0:00", Text("Canvas/HUD/Timer"));
+            Assert.Equal("0:00", Play.Text("Canvas/HUD/Timer"));
             Assert.Null(Mission);
             Assert.True(Play.Shown("World/QuestGiver2"));
             Assert.False(Play.Shown("Canvas/Win/Window"));
@@ -141,7 +140,7 @@ namespace Tests
             for (int i = 0; i < 5; i++) GameState.instance.GotCoin();
             Assert.Equal(saves + 1, Play.Log.Count(l => l.Contains("File saved")));
             Assert.Equal(1, Level<LevelCollectCoins>().completed);
-            Assert.Equal("34", Text("Canvas/Win/Window/Money")); // 30 + floor(30 * 3 * 0.05)
+            Assert.Equal("34", Play.Text("Canvas/Win/Window/Money")); // 30 + floor(30 * 3 * 0.05)
             Assert.Equal(34, GameData.Instance.moneyData.Money);
             Assert.Equal(20, GameData.Instance.skillData.GetPlayerStats().CurrentXp);
             Image star3 = Play.Find<Image>("Canvas/Win/Window/Star3");
@@ -151,8 +150,8 @@ namespace Tests
             Assert.Equal(1f, star3.color.a);
             Assert.Equal(Vector3.one, star3.transform.localScale);
             host.Tap("Canvas/Win/Window/DoubleRewardButton");
-            Assert.Equal("68", Text("Canvas/Win/Window/Money"));
-            Assert.Equal("40", Text("Canvas/Win/Window/Xp"));
+            Assert.Equal("68", Play.Text("Canvas/Win/Window/Money"));
+            Assert.Equal("40", Play.Text("Canvas/Win/Window/Xp"));
             Assert.Equal(68, GameData.Instance.moneyData.Money);
             Assert.Equal(40, GameData.Instance.skillData.GetPlayerStats().CurrentXp);
             Assert.False(Play.Shown("Canvas/Win/Window/DoubleRewardButton"));
@@ -184,7 +183,7 @@ namespace Tests
             host.Walk(-20, 0);
             Assert.False(Play.Shown("DigZone(Clone)/DigCanvas"));
             host.Walk(-4, 0); // into the dig zone at (-15,0,10)
-            Assert.Equal("Dig", Text("DigZone(Clone)/DigCanvas/DigButton/Text"));
+            Assert.Equal("Dig", Play.Text("DigZone(Clone)/DigCanvas/DigButton/Text"));
             host.Walk(8, 0);
             Assert.False(Play.Shown("DigZone(Clone)/DigCanvas"));
             host.Walk(-8, 0);

@@ -26,7 +26,6 @@ namespace Tests
 
         static GameData Data => GameData.Instance;
         static Transform PlayerT => GameObject.FindGameObjectWithTag("Player").transform;
-        static string Text(string path) => Play.Find<Text>(path).text;
         static SkillData.CharacterSkills Char(int i) => Data.skillData.characters[i];
 
         static Host GameWithConsortAndFamilyMenu(string dir = null)
@@ -46,13 +45,13 @@ namespace Tests
             host.Tap("Canvas/HUD/UpgradeButton");
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(5, Host.Find("Canvas/Upgrades/Window/Container").transform.childCount);
-            Assert.Equal("Life", Text(Shop + "#2/Name"));
-            Assert.Equal("40", Text(Shop + "#2/Price"));
+            Assert.Equal("Life", Play.Text(Shop + "#2/Name"));
+            Assert.Equal("40", Play.Text(Shop + "#2/Price"));
 
             host.Tap(Shop + "#2/BuyButton");
             Assert.Equal(60, Data.moneyData.Money);
             Assert.Equal(22f, GameState.instance.player.MaxHealth);
-            Assert.Equal("104", Text(Shop + "#2/Price"));
+            Assert.Equal("104", Play.Text(Shop + "#2/Price"));
             Transform indicators = Host.Find(Shop + "#2/Indicators").transform;
             Assert.Equal(new[] { true, false, false, false, false },
                 indicators.Cast<Transform>().Select(i => i.Find("Enabled").gameObject.activeSelf));
@@ -79,7 +78,7 @@ namespace Tests
             var prices = new int[6];
             for (int level = 0; level < 5; level++)
             {
-                prices[level] = int.Parse(Text(runner + "Price"));
+                prices[level] = int.Parse(Play.Text(runner + "Price"));
                 int before = Data.moneyData.Money;
                 host.Tap(runner + "BuyButton");
                 Assert.Equal(prices[level], before - Data.moneyData.Money);
@@ -99,23 +98,23 @@ namespace Tests
             Data.moneyData.Food = 2;
             Char(0).AddXp(100); // the level-up refreshes the list
             host.Wait(0);
-            Assert.Equal("2", Text(Family + "#1/Level"));
+            Assert.Equal("2", Play.Text(Family + "#1/Level"));
 
             host.Tap(Family + "#1/AddLifeButton");
             Assert.Equal(1, Char(0).LifeSkillPoints);
-            Assert.Equal("1", Text(Family + "#1/Life"));
+            Assert.Equal("1", Play.Text(Family + "#1/Life"));
             Assert.False(Play.Find<Button>(Family + "#1/AddLifeButton").interactable);
 
             host.Tap(Family + "#2/FeedButton");
             host.Tap(Family + "#2/FeedButton");
             Assert.Equal(0, Data.moneyData.Food);
-            Assert.Equal("20/100", Text(Family + "#2/Xp"));
+            Assert.Equal("20/100", Play.Text(Family + "#2/Xp"));
 
             host.Type(Family + "#2/NameInput", "V");
-            Assert.Equal("The name must have at least 2 letters.", Text(Notice));
+            Assert.Equal("The name must have at least 2 letters.", Play.Text(Notice));
             Assert.Equal("Vixy", Play.Find<InputField>(Family + "#2/NameInput").text);
             host.Type(Family + "#2/NameInput", Char(0).Name);
-            Assert.Equal("This name is already taken in your family.", Text(Notice));
+            Assert.Equal("This name is already taken in your family.", Play.Text(Notice));
             Assert.Equal("Vixy", Char(1).Name);
             host.Type(Family + "#2/NameInput", "Roxy");
             Assert.Equal("Roxy", Char(1).Name);
@@ -128,7 +127,7 @@ namespace Tests
             Host host = GameWithConsortAndFamilyMenu(dir);
             string makeBaby = Family + "#2/MakeBabyButton";
             host.Tap(makeBaby);
-            Assert.Equal("Player must be at level 3 to have a baby.", Text(Notice));
+            Assert.Equal("Player must be at level 3 to have a baby.", Play.Text(Notice));
             Assert.Empty(Data.skillData.GetCharsOfType(SkillData.CharType.Baby));
 
             Char(0).AddXp(100);
@@ -140,12 +139,12 @@ namespace Tests
             Assert.InRange(Vector3.Distance(baby.transform.position, PlayerT.position), 1f, 4f);
 
             host.Tap(makeBaby);
-            Assert.Equal("Player must be at level 6 to have another baby.", Text(Notice));
+            Assert.Equal("Player must be at level 6 to have another baby.", Play.Text(Notice));
             foreach (int xp in new[] { 225, 290, 390 }) Char(0).AddXp(xp);
             host.Wait(0);
             host.Tap(makeBaby);
             host.Tap(makeBaby);
-            Assert.Equal("Your family can't have children now.", Text(Notice));
+            Assert.Equal("Your family can't have children now.", Play.Text(Notice));
             Assert.Equal(2, Data.skillData.GetCharsOfType(SkillData.CharType.Baby).Count);
 
             Engine.Quit();
@@ -176,7 +175,7 @@ namespace Tests
             Assert.Equal(SkillData.Gender.Female, consort.gender);
             Assert.Contains(consort.Name, Enumerable.Range(1, 20).Select(i => VallaTra.LocalizationService.Instance.GetTextByKey("female" + i)));
             Assert.DoesNotContain("female", consort.Name);
-            Assert.Equal("You have a family now!", Text(Notice));
+            Assert.Equal("You have a family now!", Play.Text(Notice));
             GameObject go = candidate.gameObject;
             host.Wait(0.1f);
             Assert.Null(go.GetComponent<Consort>());
@@ -247,13 +246,13 @@ namespace Tests
             Data.moneyData.Money = 199;
             host.Tap("Canvas/HUD/CustomizationButton");
             host.Tap(Custom + "SkinLeftButton");
-            Assert.Equal("200", Text(Custom + "SkinPrice"));
+            Assert.Equal("200", Play.Text(Custom + "SkinPrice"));
             Assert.False(Play.Find<Button>(Custom + "BuySkinButton").interactable);
             host.Tap(Custom + "SkinRightButton");
             Assert.False(Play.Shown(Custom + "BuySkinButton"));
             Assert.Equal(0, Data.customiztionData.skinCurrentIndex);
             host.Tap(Custom + "HatLeftButton");
-            Assert.Equal("250", Text(Custom + "HatPrice"));
+            Assert.Equal("250", Play.Text(Custom + "HatPrice"));
             Assert.False(Play.Find<Button>(Custom + "BuyHatButton").interactable);
             Data.moneyData.Money = 250;
             host.Wait(0);
