@@ -29,7 +29,6 @@ namespace UnityEngine.AI
         public Vector3 velocity { get; private set; }
         public bool isOnNavMesh => isActiveAndEnabled;
         public Vector3 destination { get => target ?? transform.position; set => SetDestination(value); }
-        public bool hasPath => target.HasValue;
 
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
         public float remainingDistance => target.HasValue ? Flat(target.Value - transform.position).magnitude : 0f;
@@ -48,7 +47,6 @@ namespace UnityEngine.AI
             return true;
         }
 
-        public void ResetPath() => target = null;
 
         internal override void EngineTick()
         {

@@ -32,7 +32,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Engine.ScheduleDestroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.ScheduleDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -137,9 +136,7 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string method, object arg = null) => Engine.SendMessage(this, method, arg);
 
-        public static GameObject Find(string name) => Engine.gameObjects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject FindWithTag(string tag) => Engine.gameObjects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.gameObjects.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
@@ -162,7 +159,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public void SendMessage(string method, object arg = null) => owner.SendMessage(method, arg);
 
         // Engine hooks for the built-in components.
         internal virtual void EngineTick() { }
@@ -192,7 +188,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -206,7 +201,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => localPos; set => localPos = value; }
         public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
         public Vector3 lossyScale => parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
 
@@ -240,7 +234,6 @@ namespace UnityEngine
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -263,7 +256,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string path)
         {
@@ -284,14 +276,10 @@ namespace UnityEngine
         }
 
         public void Translate(Vector3 translation) => position += rotation * translation;
-        public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : rotation * translation;
         public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
-
-    public enum Space { World, Self }
 
     // Every transform here is a RectTransform, as a UI object's would be.
     public class RectTransform : Transform

@@ -51,7 +51,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public float mass = 1f;
         public bool isKinematic;
-        public bool useGravity = true;
 
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
@@ -66,14 +65,12 @@ namespace UnityEngine
             }
         }
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-        public void MovePosition(Vector3 position) => transform.position = position;
     }
 
     public class Joint : Component
     {
         public Rigidbody connectedBody;
         public Vector3 connectedAnchor;
-        public Vector3 anchor;
         public bool autoConfigureConnectedAnchor = true;
     }
 

@@ -12,8 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal bool visible;
         public Material[] materials = { new Material((Shader)null) };
         public Material material { get => materials[0]; set => materials[0] = value; }
-        public Material sharedMaterial { get => materials[0]; set => materials[0] = value; }
-        public bool isVisible => visible;
     }
 
     public class MeshRenderer : Renderer { }
@@ -52,7 +50,6 @@ namespace UnityEngine
         }
         public void SetTexture(string name, Texture value) => textures[name] = value;
         public Texture GetTexture(string name) => textures.TryGetValue(name, out Texture t) ? t : null;
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
     }
 
     public class Texture : Object
@@ -173,9 +170,7 @@ namespace UnityEngine
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public void SetInteger(int id, int value) => parameters[id] = value;
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-        public int GetInteger(int id) => parameters.TryGetValue(id, out object v) && v is int i ? i : 0;
         public void SetTrigger(int id) => parameters[id] = true;
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
-        public bool GetTrigger(string name) => GetBool(name);
     }
 }
