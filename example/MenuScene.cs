@@ -32,17 +32,10 @@ namespace Example
             Kit.Set(topBar.AddComponent<MoneyTextRefresh>(), "moneyText", Kit.Obj<Text>("Money", topBar.transform));
 
             GameObject settingsPanel = Kit.Obj("Settings", c);
-            Kit.Obj<GraphicSettingsController>("Quality", settingsPanel.transform);
-            Kit.Obj<SoundSettings>("Sound", settingsPanel.transform);
             Button closeSettings = Kit.Obj<Button>("CloseButton", settingsPanel.transform);
-            foreach (MonoBehaviour setting in settingsPanel.GetComponentsInChildren<MonoBehaviour>(true))
-                if (setting is GraphicSettingsController || setting is SoundSettings)
-                {
-                    Kit.Set(setting, "moveRightButton", Kit.Obj<Button>("RightButton", setting.transform));
-                    Kit.Set(setting, "moveLeftButton", Kit.Obj<Button>("LeftButton", setting.transform));
-                }
-            Kit.Set(settingsPanel.transform.Find("Quality").GetComponent<GraphicSettingsController>(), "textCurrentQuailty", Kit.Obj<Text>("Label", settingsPanel.transform.Find("Quality")));
-            Kit.Set(settingsPanel.transform.Find("Sound").GetComponent<SoundSettings>(), "textCurrentState", Kit.Obj<Text>("Label", settingsPanel.transform.Find("Sound")));
+            // The settings' controllers stay active, as the free prize's: they apply the kept choices at launch.
+            SettingControls(Kit.Obj<GraphicSettingsController>("QualitySetting", c), settingsPanel.transform, "Quality", "textCurrentQuailty");
+            SettingControls(Kit.Obj<SoundSettings>("SoundSetting", c), settingsPanel.transform, "Sound", "textCurrentState");
 
             GameObject prizes = Kit.Obj("Prizes", c);
             FreePrizeManager prize = Kit.Obj<FreePrizeManager>("FreePrize", c); // stays active: its countdown coroutine would stop with the panel
@@ -92,6 +85,14 @@ namespace Example
             prize.rewardObject.SetActive(false);
             loading.SetActive(false);
             canvas.SetActive(true);
+        }
+
+        static void SettingControls(MonoBehaviour setting, Transform panel, string name, string labelField)
+        {
+            Transform controls = Kit.Obj(name, panel).transform;
+            Kit.Set(setting, "moveRightButton", Kit.Obj<Button>("RightButton", controls));
+            Kit.Set(setting, "moveLeftButton", Kit.Obj<Button>("LeftButton", controls));
+            Kit.Set(setting, labelField, Kit.Obj<Text>("Label", controls));
         }
     }
 }

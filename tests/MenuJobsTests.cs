@@ -38,7 +38,6 @@ namespace Tests
         {
             string dir = Play.NewDir();
             var host = Play.Menu(dir);
-            PlayerPrefs.SetInt("indQual", 5);
             host.Tap("Canvas/Main/SettingsButton");
             Assert.Equal("Ultra", Play.Text(Quality + "Label"));
             host.Tap(Quality + "RightButton");
@@ -51,10 +50,9 @@ namespace Tests
             host.Quit();
 
             host = Play.Menu(dir);
-            QualitySettings.SetQualityLevel(0);
+            Assert.Equal(4, QualitySettings.GetQualityLevel());
             host.Tap("Canvas/Main/SettingsButton");
             Assert.Equal("Very High", Play.Text(Quality + "Label"));
-            Assert.Equal(4, QualitySettings.GetQualityLevel());
         }
 
         [Fact]
@@ -75,9 +73,9 @@ namespace Tests
 
             AudioListener.volume = 1;
             host = Play.Menu(dir);
+            Assert.Equal(0f, AudioListener.volume);
             host.Tap("Canvas/Main/SettingsButton");
             Assert.Equal("Off", Play.Text(Sound + "Label"));
-            Assert.Equal(0f, AudioListener.volume);
             host.Tap(Sound + "LeftButton");
             Assert.Equal("On", Play.Text(Sound + "Label"));
             Assert.Equal("On", PlayerPrefs.GetString("sndState"));

@@ -119,6 +119,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Resources.Clear();
             Physics.Reset();
+            QualitySettings.Reset();
             AudioListener.volume = 1f;
         }
 
