@@ -28,8 +28,6 @@ namespace Example
             Engine.Reset();
             if (dataPath != null) Application.persistentDataPath = dataPath;
             CrossPlatformInputManager.Reset(); // a button pressed in an earlier run is not down at the same frame number again
-            CrossPlatformInputManager.SetAxis("Horizontal", 0);
-            CrossPlatformInputManager.SetAxis("Vertical", 0);
             Engine.RegisterScene("menu", MenuScene.Build);
             Engine.RegisterScene("game", GameScene.Build);
             CreateGameData();
