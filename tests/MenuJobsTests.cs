@@ -82,11 +82,10 @@ namespace Tests
         }
 
         [Fact]
-        public void AnHourAfterTheLastPrizeTheButtonGivesMoneyAndTheCountdownStartsAgain()
+        public void TheFirstPrizeIsThereAtOnceAndTheCountdownStartsAgainAfterIt()
         {
-            var host = Play.Menu();
+            var host = Play.Menu();   // no prize taken yet: as if the last one were an hour ago, whatever the time of day
             GameData.Instance.moneyData.Money = 10;
-            PlayerPrefs.SetString("freePrize", DateTime.Now.AddHours(-2).ToString());
             host.Tap("Canvas/Main/PrizesButton");
             host.Wait(1.1f);
             host.Tap(Get);

@@ -24,7 +24,7 @@ namespace VallaTra.Menu.FreePrize
 
         DateTime LastReward
         {
-            get { return DateTime.Parse(PlayerPrefs.GetString("freePrize", (DateTime.Now - DateTime.Now.Subtract(TimeSpan.FromHours(1))).ToString())); }
+            get { return DateTime.Parse(PlayerPrefs.GetString("freePrize", DateTime.Now.Subtract(TimeSpan.FromHours(1)).ToString())); }
             set { PlayerPrefs.SetString("freePrize", value.ToString()); }
         }
         private void Start()
