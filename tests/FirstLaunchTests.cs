@@ -169,9 +169,17 @@ namespace Tests
             Assert.False(Play.Shown("Canvas/LevelUp/Window"));
             Assert.Equal(1f, Time.timeScale);
 
+            host.Tap("Canvas/HUD/PauseButton"); // to the menu and back: the new game's menu opens, the one left is gone
+            host.Tap("Canvas/Pause/Window/MenuButton");
+            host.Wait(0.2f);
+            host.Tap("Canvas/Main/PlayButton");
+            host.Wait(0.2f);
+            Me.AddXp(150);
+            Assert.Equal("Rusty reached level 3", Play.Text("Canvas/LevelUp/Window/Message"));
+
             Play.Menu(dir); // no quit: what the level up saved
-            Assert.Equal(2, Me.Level);
-            Assert.Equal(1, Me.SkillPointsAvailable);
+            Assert.Equal(3, Me.Level);
+            Assert.Equal(2, Me.SkillPointsAvailable);
         }
 
         [Fact]

@@ -169,6 +169,7 @@ namespace Tests
             Assert.Equal(0f, candidate.transform.position.y, 3);
             Assert.False(Play.Shown("Canvas/MakeFamilyButton"));
 
+            GameObject go = candidate.gameObject;
             host.Walk(offset.x, offset.z);
             host.Tap("Canvas/MakeFamilyButton");
             SkillData.CharacterSkills consort = Data.skillData.GetCharsOfType(SkillData.CharType.Consort).Single();
@@ -176,7 +177,6 @@ namespace Tests
             Assert.Contains(consort.Name, Enumerable.Range(1, 20).Select(i => VallaTra.LocalizationService.Instance.GetTextByKey("female" + i)));
             Assert.DoesNotContain("female", consort.Name);
             Assert.Equal("You have a family now!", Play.Text(Notice));
-            GameObject go = candidate.gameObject;
             host.Wait(0.1f);
             Assert.Null(go.GetComponent<Consort>());
             Assert.NotNull(go.GetComponent<ConsortFamily>());

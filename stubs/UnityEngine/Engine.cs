@@ -108,8 +108,8 @@ namespace UnityEngine
         /// <summary>Destroys every object and starts the clock again (a new run of the application).</summary>
         public static void Reset()
         {
-            List<GameObject> roots; // again while destroying made new objects (a singleton asked for in OnDisable / OnDestroy)
-            while ((roots = gameObjects.Where(g => g.transform.parent == null && !g.destroyed).ToList()).Count > 0)
+            List<GameObject> roots; // the scene first, as it unloads, then what it kept; again while destroying made new objects
+            while ((roots = gameObjects.Where(g => g.transform.parent == null && !g.destroyed).OrderBy(g => g.dontDestroyOnLoad).ToList()).Count > 0)
                 foreach (GameObject go in roots) DestroyNow(go);
             gameObjects.Clear(); behaviours.Clear(); builtins.Clear(); coroutines.Clear(); destroyQueue.Clear(); scenes.Clear();
             pendingScene = null;

@@ -56,6 +56,11 @@ namespace UnityEngine
         }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -90,6 +95,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
             if (active == value) return;
             bool was = activeInHierarchy;
             active = value;
@@ -146,8 +152,8 @@ namespace UnityEngine
     {
         [NonSerialized] internal GameObject owner;
 
-        public GameObject gameObject => owner;
-        public Transform transform => owner.transformComponent;
+        public GameObject gameObject => destroyed ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.") : owner;
+        public Transform transform => gameObject.transformComponent;
         public override string name { get => owner.name; set => owner.name = value; }
         public string tag { get => owner.tag; set => owner.tag = value; }
         public bool CompareTag(string t) => owner.tag == t;

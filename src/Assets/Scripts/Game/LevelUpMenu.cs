@@ -36,6 +36,11 @@ namespace VallaTra.Game
             });
         }
 
+        private void OnDestroy()
+        {
+            character.LevelChanged -= OnLevelUpOpenMenu;
+        }
+
         void OnLevelUpOpenMenu(int obj)
         {
             Singleton<GameData>.Instance.saveData.Save();
