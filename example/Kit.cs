@@ -45,7 +45,6 @@ namespace Example
 
         /// <summary>Sets a field (public or [SerializeField] private) by name, as the inspector would.</summary>
         public static void Set(object target, string field, object value) => Field(target.GetType(), field).SetValue(target, value);
-        public static T Get<T>(object target, string field) => (T)Field(target.GetType(), field).GetValue(target);
 
         /// <summary>Fills what the builder left empty in the project's components below the roots: a reference to one of
         /// the project's components gets the one in its scope (the scene, or the same prefab for what sits under the

@@ -376,13 +376,6 @@ namespace UnityEngine
 
         internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
         {
-            if (!(original is GameObject) && !(original is Component))
-            {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<Object, Object>(), true);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject clone = CloneTree(source, map);

@@ -25,10 +25,8 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, true, position, rotation);
 
         public static void Destroy(Object obj) => Engine.ScheduleDestroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.ScheduleDestroy(obj, t);
