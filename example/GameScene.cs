@@ -32,7 +32,7 @@
 // Quest objects (instantiated at these world positions when a quest starts):
 //   LevelKill: QuestWolf (0,0,35). LevelCollectItems: Mushroom1 (12,0,24), Mushroom2 (-12,0,30), Mushroom3 (0,0,40),
 //   DigZone (-15,0,10) (6x2x6), Crate (10,0,10) broken by the QuestDestroyer the player carries.
-//   LevelReachPoint: Point (-20,0,35), Cart (follows the player). LevelTutorial: Finish (0,0,40).
+//   LevelReachPoint: Point (-20,0,35), Cart (tied to the player by a joint; not moved). LevelTutorial: Finish (0,0,40).
 //   LevelCollectCoins, LevelScores, LevelScoresTime: none.
 using System;
 using System.Linq;

@@ -122,6 +122,16 @@ namespace Tests
             Assert.Equal(0, GameData.Instance.moneyData.Money);
             Assert.Equal(0, Level<LevelScoresTime>().completed);
 
+            host = Accept(ScoresTime); // won: its countdown stops and brings no later lose
+            GameState.instance.AddScores(60);
+            host.Wait(4);
+            host.Tap("Canvas/Win/Window/ResumeButton");
+            Assert.False(Play.Shown("Canvas/HUD/Timer"));
+            host.Walk(0, -4);
+            for (int i = 0; i < 62; i++, host.Wait(1)) GameState.instance.player.Health = GameState.instance.player.MaxHealth;
+            Assert.False(Play.Shown("Canvas/HUD/Timer"));
+            Assert.False(Play.Shown("Canvas/GameOver/Window"));
+
             host = Accept(ReachPoint);
             GameState.instance.player.Health = 0;
             host.Wait(0.1f);

@@ -100,8 +100,10 @@ namespace Tests
             host.Wait(0);
             Assert.Equal("2", Play.Text(Family + "#1/Level"));
 
+            float maxHealth = GameState.instance.player.MaxHealth;
             host.Tap(Family + "#1/AddLifeButton");
             Assert.Equal(1, Char(0).LifeSkillPoints);
+            Assert.Equal(maxHealth + 5, GameState.instance.player.MaxHealth);
             Assert.Equal("1", Play.Text(Family + "#1/Life"));
             Assert.False(Play.Find<Button>(Family + "#1/AddLifeButton").interactable);
 

@@ -27,6 +27,7 @@ namespace VallaTra.Data.Levels
         public override void Unlisten()
         {
             state.LevelScoresChanged -= OnScoresChanged;
+            state.StopTimer();
         }
 
         private void OnScoresChanged(int newScores)

@@ -17,6 +17,7 @@ namespace VallaTra.Game
         [SerializeField] private Image energyImage;
         [SerializeField] private Player player;
         private Level level;
+        private Coroutine countDown;
 
         private SkillData.CharacterSkills playerSkill;
 
@@ -87,7 +88,13 @@ namespace VallaTra.Game
 
         internal void StartTimer(float time)
         {
-            StartCoroutine(CountDown(time));
+            countDown = StartCoroutine(CountDown(time));
+        }
+
+        internal void StopTimer()
+        {
+            StopCoroutine(countDown);
+            levelTimerText.gameObject.SetActive(false);
         }
 
         private IEnumerator CountDown(float time)

@@ -19,6 +19,7 @@ namespace VallaTra.Menu.Upgrades {
         private UpgradeData upgrades;
         private SkillData skillData;
         private Player player;
+        private SkillData.CharacterSkills playerSkills;
 
         private void Start() {
             player = GetComponent<Player>();
@@ -28,6 +29,10 @@ namespace VallaTra.Menu.Upgrades {
             UpgradeController.Upgraded += CalculatePlayerStats;
             skillData.characters.Added += CalculatePlayerStats;
             skillData.characters.Removed += CalculatePlayerStats;
+            playerSkills = skillData.GetPlayerStats();
+            if(playerSkills != null) {
+                playerSkills.SkillPointsChanged += CalculatePlayerStats;
+            }
             CalculatePlayerStats();
         }
 
@@ -35,6 +40,9 @@ namespace VallaTra.Menu.Upgrades {
             UpgradeController.Upgraded -= CalculatePlayerStats;
             skillData.characters.Added -= CalculatePlayerStats;
             skillData.characters.Removed -= CalculatePlayerStats;
+            if(playerSkills != null) {
+                playerSkills.SkillPointsChanged -= CalculatePlayerStats;
+            }
         }
 
         private void CalculatePlayerStats() {
