@@ -68,13 +68,11 @@ namespace VallaTra.Game
         public void StartTimer(float time, bool whenTimeIsUpWin = false)
         {
             this.whenTimeIsUpWin = whenTimeIsUpWin;
-            levelWithTimer = true;
             hud.StartTimer(time);
         }
 
         public void StopTimer()
         {
-            levelWithTimer = false;
             hud.StopTimer();
         }
 
