@@ -3,6 +3,7 @@ using Example;
 using UnityEngine;
 using UnityEngine.UI;
 using VallaTra.Data;
+using VallaTra.Menu;
 using VallaTra.Menu.FreePrize;
 using Xunit;
 
@@ -31,6 +32,23 @@ namespace Tests
                 Assert.True(Play.Shown("Canvas/Main") && Play.Shown("Canvas/TopBar"));
                 Assert.False(Play.Shown("Canvas/Prizes"));
             }
+
+            // a third screen opened from the prizes: back goes to the prizes, back again to the main screen
+            GameObject shopRoot = Kit.Root("Shop");
+            var shop = Kit.Obj<BackButtonNavigationElement>("ShopElement", shopRoot.transform);
+            Kit.Set(shop, "element", Kit.Obj("Panel", shopRoot.transform));
+            Kit.Set(shop, "closeAllOtherWindows", true);
+            Kit.Set(shop, "openButtons", new[] { Kit.Obj<Button>("ShopButton", Host.Find("Canvas/Prizes").transform) });
+            Kit.Set(shop, "backButton", Kit.Obj<Button>("BackButton", shopRoot.transform));
+            Kit.Fill(null, shopRoot);
+            shopRoot.SetActive(true);
+            host.Tap("Canvas/Main/PrizesButton");
+            host.Tap("Canvas/Prizes/ShopButton");
+            Assert.False(Play.Shown("Canvas/Prizes"));
+            host.Tap("Shop/BackButton");
+            Assert.True(Play.Shown("Canvas/Prizes"));
+            host.Tap("Canvas/Prizes/BackButton");
+            Assert.True(Play.Shown("Canvas/Main") && !Play.Shown("Canvas/Prizes"));
         }
 
         [Fact]

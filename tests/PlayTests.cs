@@ -104,6 +104,13 @@ public class PlayTests
         Assert.Equal(9, agent.speed);
         Follow(rabbit, 0.4f);
         Assert.NotEqual(away, agent.destination); // runs again once the 5 s are over
+        ObjectPoolManager.Instance.Release(rabbit.gameObject);   // taken back while it flees, then reused
+        Assert.Same(rabbit, Take<AnimalBotCoward>("Rabbit", 3, 0));
+        Assert.Equal(3, agent.speed);
+        rabbit.GetHit(Fox, 1);
+        Follow(rabbit, Host.Frame);
+        host.Wait(2);   // out of the fox's reach, still fleeing
+        Assert.Equal(9, agent.speed);
         Assert.Equal(15, Fox.Health);
     }
 

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using VallaTra.Data;
 using VallaTra.Skills;
@@ -36,6 +37,32 @@ namespace Tests
             Assert.Equal(2, data.skillData.GetPlayerStats().Level);
             Assert.Equal(1, data.skillData.GetPlayerStats().SkillPointsAvailable);
             Assert.Equal("Vixen", data.skillData.GetCharsOfType(SkillData.CharType.Consort)[0].Name);
+        }
+
+        [Fact]
+        public void ASaveFromASmallerCatalogueLoadsWhatItHoldsAndDefaultsTheRest()
+        {
+            string dir = Play.NewDir();
+            Play.Menu(dir);
+            GameData data = GameData.Instance;
+            data.levelData.levels = data.levelData.levels.Take(2).ToArray();
+            Example.Kit.Set(data.upgradeData, "elements", data.upgradeData.Take(1).ToArray());
+            data.customiztionData.skins = data.customiztionData.skins.Take(2).ToArray();
+            data.customiztionData.magic = data.customiztionData.magic.Take(1).ToArray();
+            data.customiztionData.skins[1].bought = true;
+            data.levelData.levels[1].completed = 2;
+            data.upgradeData[0].CurrentUpgradeLevel = 1;
+            data.moneyData.Money = 7;
+            Engine.Quit();
+
+            Play.Menu(dir);
+            data = GameData.Instance;
+            Assert.Empty(Engine.Exceptions);
+            Assert.Equal(7, data.moneyData.Money);
+            Assert.Equal(new[] { 0, 2, 0 }, data.levelData.levels.Take(3).Select(l => l.completed));
+            Assert.Equal(new[] { 1, 0 }, data.upgradeData.Take(2).Select(u => u.CurrentUpgradeLevel));
+            Assert.Equal(new[] { true, true, false }, data.customiztionData.skins.Select(s => s.bought));
+            Assert.Equal(new[] { true, false, false }, data.customiztionData.magic.Select(m => m.bought));
         }
 
         [Fact]

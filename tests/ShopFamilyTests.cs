@@ -192,6 +192,16 @@ namespace Tests
             host.Press("Fire1");
             host.Wait(0.5f);
             Assert.Equal(wolf.transform.position, go.GetComponent<NavMeshAgent>().destination);
+            ConsortFamily family = go.GetComponent<ConsortFamily>();
+            family.GetHit(wolf.GetComponent<AnimalBot>(), family.health - 1);
+            Assert.False(family.IsDead);
+            family.GetHit(wolf.GetComponent<AnimalBot>(), 1);
+            Assert.True(family.IsDead && go.GetComponent<NavMeshAgent>().isStopped);
+            ObjectPoolManager.Instance.Acquire("Wolf", PlayerT.position + PlayerT.forward * 1.5f, Quaternion.identity).GetComponent<Bot>().spawner = Object.FindObjectOfType<BotController>();
+            host.Wait(0.1f);
+            host.Press("Fire1");
+            host.Wait(0.5f);
+            Assert.True(go.GetComponent<NavMeshAgent>().isStopped);   // a dead consort no longer fights
 
             Data.skillData.characters.Add(new SkillData.CharacterSkills("Kit", SkillData.CharType.Baby, SkillData.Gender.Male));
             Engine.Quit();

@@ -14,7 +14,7 @@ namespace VallaTra.Data {
 
         public void Load() {
             for(int i = 0; i < Data.Count; i++) {
-                Data[i].CurrentUpgradeLevel = currentUpgradeLevel[i];
+                Data[i].CurrentUpgradeLevel = i < currentUpgradeLevel.Length ? currentUpgradeLevel[i] : 0;
             }
         }
 

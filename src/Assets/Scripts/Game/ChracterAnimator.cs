@@ -52,7 +52,6 @@ namespace VallaTra.Game {
                     animator.SetFloat(turnFloatHash, 0f);
                     animator.SetBool(attackingBoolHash, false);
                     animator.SetBool(runningBoolHash, false);
-                    animator.SetTrigger(jumpTriggerHash);
                     if (animator.GetBool(jumpingBoolHash) == false) {
                         animator.SetTrigger(jumpTriggerHash);
                     }

@@ -229,7 +229,7 @@ namespace VallaTra.Game
 		{
 			Vector3 pos = Random.onUnitSphere * range;
 			pos += transform.position;
-			NavMesh.SamplePosition(pos, out NavMeshHit hit, range, groundMask);
+			NavMesh.SamplePosition(pos, out NavMeshHit hit, range, NavMesh.AllAreas);
 
 			// проверка попадания на любою поверхность  `groundAndWaterMask`
 			if (Physics.Raycast(new Vector3(hit.position.x, 60, hit.position.z), Vector3.down,
@@ -249,7 +249,7 @@ namespace VallaTra.Game
 				// пробуем проделать все это еще раз
 				pos = Random.onUnitSphere * range;
 				pos += transform.position;
-				NavMesh.SamplePosition(pos, out hit, range, groundMask);
+				NavMesh.SamplePosition(pos, out hit, range, NavMesh.AllAreas);
 
 				if (Physics.Raycast(new Vector3(hit.position.x, 60, hit.position.z), Vector3.down,
 					out hit2, 200, groundAndWaterMask, QueryTriggerInteraction.Collide))

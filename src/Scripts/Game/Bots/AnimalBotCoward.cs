@@ -108,6 +108,7 @@ namespace VallaTra.Game
 			CurrHealth = health;
 			enemy = null;
 			currentCowardice = false;
+			currentState = State.Idle;
 		}
 
 		IEnumerator EnableAgent()
@@ -123,7 +124,7 @@ namespace VallaTra.Game
 
 		private void Update()
 		{
-			if (Dead) return;
+			if (Dead || currentState == State.RunningAway) return;
 
 			if (enemy != null && IsInAttackRange() && currentCowardice)
 			{
@@ -215,7 +216,7 @@ namespace VallaTra.Game
 		{
 			Vector3 pos = Random.onUnitSphere * range;
 			pos += transform.position;
-			NavMesh.SamplePosition(pos, out NavMeshHit hit, range, groundMask);
+			NavMesh.SamplePosition(pos, out NavMeshHit hit, range, NavMesh.AllAreas);
 
 			// проверка попадания на любою поверхность  `groundAndWaterMask`
 			if (Physics.Raycast(new Vector3(hit.position.x, 60, hit.position.z), Vector3.down,
@@ -235,7 +236,7 @@ namespace VallaTra.Game
 				// пробуем проделать все это еще раз
 				pos = Random.onUnitSphere * range;
 				pos += transform.position;
-				NavMesh.SamplePosition(pos, out hit, range, groundMask);
+				NavMesh.SamplePosition(pos, out hit, range, NavMesh.AllAreas);
 
 				if (Physics.Raycast(new Vector3(hit.position.x, 60, hit.position.z), Vector3.down,
 					out hit2, 200, groundAndWaterMask, QueryTriggerInteraction.Collide))

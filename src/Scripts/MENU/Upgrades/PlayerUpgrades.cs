@@ -29,10 +29,6 @@ namespace VallaTra.Menu.Upgrades {
             UpgradeController.Upgraded += CalculatePlayerStats;
             skillData.characters.Added += CalculatePlayerStats;
             skillData.characters.Removed += CalculatePlayerStats;
-            playerSkills = skillData.GetPlayerStats();
-            if(playerSkills != null) {
-                playerSkills.SkillPointsChanged += CalculatePlayerStats;
-            }
             CalculatePlayerStats();
         }
 
@@ -50,6 +46,10 @@ namespace VallaTra.Menu.Upgrades {
             // there no skills for player, wait while skillSystem inited
             if(cs == null) {
                 return;
+            }
+            if(playerSkills == null) {
+                playerSkills = cs;
+                playerSkills.SkillPointsChanged += CalculatePlayerStats;
             }
 
             player.MaxEnergy = 20 + cs.EnergySkillPoints * 5;

@@ -165,7 +165,7 @@ namespace VallaTra.Family
         {
             this.enemy = enemy;
 
-            if (!enemy.IsDead)
+            if (!enemy.IsDead && !IsDead)
             {
                 SetState(State.Attack);
             }
@@ -182,6 +182,7 @@ namespace VallaTra.Family
 
         public void GetHit(IDamagable damager, float damage)
         {
+            health -= damage;
             if (IsDead)
             {
                 SetState(State.Dead);

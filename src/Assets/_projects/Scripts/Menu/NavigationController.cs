@@ -37,7 +37,7 @@ namespace VallaTra.Menu
         public static NavigationElement BackMenuElement()
         {
             elementCallStack.Pop();
-            var lastOne = elementCallStack.Peek();
+            var lastOne = elementCallStack.Pop();
             return lastOne;
         }
     }

@@ -14,7 +14,7 @@ namespace VallaTra.Data.Levels
         {
             for (int i = 0; i < Data.Count; i++)
             {
-                Data[i].completed = completedLevels[i];
+                Data[i].completed = i < completedLevels.Length ? completedLevels[i] : 0;
             }
         }
 
