@@ -124,14 +124,14 @@ namespace VallaTra.Game
 
 		private void Update()
 		{
-			if (Dead || currentState == State.RunningAway) return;
+			if (Dead) return;
 
 			if (enemy != null && IsInAttackRange() && currentCowardice)
 			{
 				if (currentState == State.RunningAway) return;
 				SetState(State.RunAway);
 			}
-			else
+			else if (currentState != State.RunningAway)
 				SetState(State.Move);
 		}
 
