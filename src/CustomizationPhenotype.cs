@@ -40,7 +40,7 @@ namespace VallaTra.Menu.Customization
         
         private void Start()
         {
-            var phenotype = Singleton<GameData>.Instance.customiztionData.phenotype;
+            var phenotype = GameData.Instance.customiztionData.phenotype;
             SetPhenotype(phenotype);
             SetAllBlendShapes(phenotype);
             fennecSlider.onValueChanged.AddListener((val) => 

@@ -17,7 +17,7 @@ namespace VallaTra.Data
         
         public CustomizationData Data
         {
-            get { return Singleton<GameData>.Instance.customiztionData; }
+            get { return GameData.Instance.customiztionData; }
         }
 
         public void Load()

@@ -28,8 +28,8 @@ namespace VallaTra.Menu.Customization
       
       private void Start()
       {
-         dataCustomization = Singleton<GameData>.Instance.customiztionData;
-         skillData = Singleton<GameData>.Instance.skillData;
+         dataCustomization = GameData.Instance.customiztionData;
+         skillData = GameData.Instance.skillData;
          playerInfo = skillData.GetPlayerStats();
          
          if (!dataCustomization.firstLaunch)
@@ -88,18 +88,18 @@ namespace VallaTra.Menu.Customization
             var nameFilled = ValidateShortName();
             if (!nameFilled)
             {
-               errorMessage += Singleton<LocalizationService>.Instance.GetTextByKey("charNameTooShort");
+               errorMessage += LocalizationService.Instance.GetTextByKey("charNameTooShort");
             }
             var sexFilled = ValidateSex();
             if (!sexFilled)
             {
                if (errorMessage != string.Empty)
                {
-                  errorMessage += Singleton<LocalizationService>.Instance.GetTextByKey("alsoNeedToChooseSex");
+                  errorMessage += LocalizationService.Instance.GetTextByKey("alsoNeedToChooseSex");
                }
                else
                {
-                  errorMessage += Singleton<LocalizationService>.Instance.GetTextByKey("chooseMaleFemale");
+                  errorMessage += LocalizationService.Instance.GetTextByKey("chooseMaleFemale");
                }
             }
 
@@ -111,7 +111,7 @@ namespace VallaTra.Menu.Customization
                dataCustomization.firstLaunch = false;
                cameraAvatar.enabled = false;
                
-               Singleton<GameData>.Instance.saveData.Save(); 
+               GameData.Instance.saveData.Save(); 
                
                tutorial.StartTutorial();
             }

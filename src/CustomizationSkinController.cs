@@ -64,12 +64,12 @@ namespace VallaTra.Menu.Customization
 
         private void Start()
         {
-            data = Singleton<GameData>.Instance.customiztionData;
-            moneyData = Singleton<GameData>.Instance.moneyData;
-            saveData = Singleton<GameData>.Instance.saveData;
+            data = GameData.Instance.customiztionData;
+            moneyData = GameData.Instance.moneyData;
+            saveData = GameData.Instance.saveData;
             customizationElement.onClick.AddListener(() =>
             {
-                Singleton<GameData>.Instance.saveData.Save();
+                GameData.Instance.saveData.Save();
                 
                 EnableMenu(false);
   
@@ -95,12 +95,12 @@ namespace VallaTra.Menu.Customization
             EnableMenu(false);
             reward.SetReward(() =>
             {
-                var economyLevel = Singleton<GameData>.Instance.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel;
+                var economyLevel = GameData.Instance.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel;
                 if (economyLevel < 1)
                 {
                     economyLevel = 1;
                 }
-                Singleton<GameData>.Instance.moneyData.Money += 40 * economyLevel;
+                GameData.Instance.moneyData.Money += 40 * economyLevel;
             });
         }
 

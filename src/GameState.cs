@@ -58,7 +58,7 @@ namespace VallaTra.Game
                 if (playerSkill != null)
                     return playerSkill;
                 else
-                    playerSkill = Utils.Singleton<GameData>.Instance.skillData.GetPlayerStats();
+                    playerSkill = GameData.Instance.skillData.GetPlayerStats();
 
                 return playerSkill;
             } 
@@ -86,7 +86,7 @@ namespace VallaTra.Game
         }
         void Start()
         {
-            Utils.Singleton<HeyzapAd>.Instance.ShowInterstitial();
+            HeyzapAd.Instance.ShowInterstitial();
         }
 
         public void TimeIsUp()
@@ -129,7 +129,7 @@ namespace VallaTra.Game
         
         public void CharDied()
         {
-            Utils.Singleton<HeyzapAd>.Instance.ShowInterstitial();
+            HeyzapAd.Instance.ShowInterstitial();
             if (Lose != null)
                 Lose();
         }

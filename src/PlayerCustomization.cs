@@ -21,7 +21,7 @@ namespace VallaTra.Menu.Customization
 
         private void Awake()
         {
-            data = Singleton<GameData>.Instance.customiztionData;
+            data = GameData.Instance.customiztionData;
         }
 
         private void Start()

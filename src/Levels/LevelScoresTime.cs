@@ -44,7 +44,7 @@ namespace VallaTra.Data.Levels
 
         public override string GetLevelInfo()
         {
-            return $"{Singleton<LocalizationService>.Instance.GetTextByKey("scores")}: {currentScores}/{needScores}";
+            return $"{LocalizationService.Instance.GetTextByKey("scores")}: {currentScores}/{needScores}";
         }
     }
 }

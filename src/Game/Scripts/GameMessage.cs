@@ -39,9 +39,9 @@ namespace VallaTra.Game
         {
             shortDescriptionText.gameObject.SetActive(true);
             SetupButtons();
-            messageText.text = Utils.Singleton<LocalizationService>.Instance.GetTextByKey(v);
+            messageText.text = LocalizationService.Instance.GetTextByKey(v);
             if (!String.IsNullOrEmpty(shortDescripton))
-                shortDescriptionText.text = Utils.Singleton<LocalizationService>.Instance.GetTextByKey(shortDescripton);
+                shortDescriptionText.text = LocalizationService.Instance.GetTextByKey(shortDescripton);
             else
                 shortDescriptionText.text = string.Empty;
         
@@ -64,7 +64,7 @@ namespace VallaTra.Game
 
         internal void ShowSequenceWithPause(string[] description, string shortDescription, int startWithIndex = 0)
         {
-            messageText.text = Utils.Singleton<LocalizationService>.Instance.GetTextByKey(description[startWithIndex]);
+            messageText.text = LocalizationService.Instance.GetTextByKey(description[startWithIndex]);
             if (!String.IsNullOrEmpty(shortDescription))
                 shortDescriptionText.text = shortDescription;
             else

@@ -18,7 +18,7 @@ namespace VallaTra.Game
         private LevelData levelData;
         private void Awake()
         {
-            levelData = Utils.Singleton<GameData>.Instance.levelData;
+            levelData = GameData.Instance.levelData;
             active = false;
             gameOverScreen.SetActive(false);
             menuButton.onClick.AddListener(() =>

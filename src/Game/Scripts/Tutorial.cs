@@ -29,7 +29,7 @@ namespace VallaTra.Game
 
         private void Start()
         {
-            CustomizationData custData = Utils.Singleton<GameData>.Instance.customiztionData;
+            CustomizationData custData = GameData.Instance.customiztionData;
             if (custData.firstLaunch || !custData.showTutorial) return;
             StartTutorial();
         }
@@ -135,8 +135,8 @@ namespace VallaTra.Game
             tutorialWebSteps[stepNum].EndStep();
         
         
-            Utils.Singleton<GameData>.Instance.customiztionData.showTutorial = false;
-            Utils.Singleton<GameData>.Instance.saveData.Save();
+            GameData.Instance.customiztionData.showTutorial = false;
+            GameData.Instance.saveData.Save();
         }
         IEnumerator StartTutorial(float delay)
         {
@@ -264,8 +264,8 @@ namespace VallaTra.Game
             yield return new WaitForSeconds(.3f);
             tutorialSteps[stepNum].EndStep();
 
-            Utils.Singleton<GameData>.Instance.customiztionData.showTutorial = false;
-            Utils.Singleton<GameData>.Instance.saveData.Save();
+            GameData.Instance.customiztionData.showTutorial = false;
+            GameData.Instance.saveData.Save();
         }
 
         private void ClickedListener()

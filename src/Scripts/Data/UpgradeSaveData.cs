@@ -9,7 +9,7 @@ namespace VallaTra.Data {
         }
 
         public UpgradeData Data {
-            get => Singleton<GameData>.Instance.upgradeData;
+            get => GameData.Instance.upgradeData;
         }
 
         public void Load() {

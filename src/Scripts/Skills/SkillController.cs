@@ -10,7 +10,7 @@ namespace VallaTra.Skills {
 
 
         private void Start() {
-            skills = Singleton<GameData>.Instance.skillData;
+            skills = GameData.Instance.skillData;
             playerSkills = skills.GetPlayerStats();
         }
 

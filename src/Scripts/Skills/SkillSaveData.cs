@@ -8,7 +8,7 @@ namespace VallaTra.Skills {
         public List<SkillData.CharacterSkills> characters;
 
         public SkillData Data {
-            get => Singleton<GameData>.Instance.skillData;
+            get => GameData.Instance.skillData;
         }
 
         public void Load() {

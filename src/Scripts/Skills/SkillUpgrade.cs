@@ -35,7 +35,7 @@ namespace VallaTra.Skills {
                 cf = gameObject.AddComponent<ConsortFamily>();
             }
 
-            UpgradeData upgrades = Singleton<GameData>.Instance.upgradeData;
+            UpgradeData upgrades = GameData.Instance.upgradeData;
             cf.maxHealth = 30 + skills.LifeSkillPoints * 5 + upgrades.GetUpgradeByName("lifeUpgradeName").CurrentUpgradeLevel * 2;
             cf.health = cf.maxHealth;
             cf.damage = 0.5f + skills.AttackSkillPoints * 0.5f + upgrades.GetUpgradeByName("powerUpgrName").CurrentUpgradeLevel * 0.2f;

@@ -19,7 +19,7 @@ namespace VallaTra.Family
         private void Start()
         {
             player = GameState.instance.player.transform;
-            skillData = Singleton<GameData>.Instance.skillData;
+            skillData = GameData.Instance.skillData;
             spawner = FindObjectOfType<LevelDependentSpawner>();
             if (!skillData.HasNoCosort)
             {

@@ -19,7 +19,7 @@ namespace VallaTra.Game
         private void Start()
         {
             eatables = new List<EatableBot>();
-            moneyData = Singleton<GameData>.Instance.moneyData;
+            moneyData = GameData.Instance.moneyData;
             pickUpFoodBtn.onClick.AddListener(() =>
             {
                 EatableBot e = eatables.FirstOrDefault();

@@ -29,7 +29,7 @@ namespace VallaTra.Game
                 {
                     return playerSkill;
                 }
-                playerSkill = Singleton<GameData>.Instance.skillData.GetPlayerStats();
+                playerSkill = GameData.Instance.skillData.GetPlayerStats();
                 return playerSkill;
             }
         }
@@ -72,15 +72,15 @@ namespace VallaTra.Game
 
         void OnEnable()
         {
-            Singleton<GameData>.Instance.moneyData.MoneyChanged += ChangeCoinsText;
-            Singleton<GameData>.Instance.moneyData.FoodChanged += ChangeFoodText;
+            GameData.Instance.moneyData.MoneyChanged += ChangeCoinsText;
+            GameData.Instance.moneyData.FoodChanged += ChangeFoodText;
             player.HealthChanged += ChangeHealthBar;
             player.EnergyChanged += ChangeEnergyBar;
         }
 
         private void ChangeFoodText()
         {
-            foodText.text = Singleton<GameData>.Instance.moneyData.Food.ToString();
+            foodText.text = GameData.Instance.moneyData.Food.ToString();
             Color startColor = foodText.color;
 
             foodText.DOColor(Color.green, 0.3f).OnComplete(() => foodText.DOColor(startColor, 0.3f));
@@ -114,8 +114,8 @@ namespace VallaTra.Game
 
         void OnDisable()
         {
-            Singleton<GameData>.Instance.moneyData.MoneyChanged -= ChangeCoinsText;
-            Singleton<GameData>.Instance.moneyData.FoodChanged -= ChangeFoodText;
+            GameData.Instance.moneyData.MoneyChanged -= ChangeCoinsText;
+            GameData.Instance.moneyData.FoodChanged -= ChangeFoodText;
             player.HealthChanged -= ChangeHealthBar;
             player.EnergyChanged -= ChangeEnergyBar;
             StopAllCoroutines();
@@ -140,7 +140,7 @@ namespace VallaTra.Game
 
         void ChangeCoinsText()
         {
-            coinsText.text = Singleton<GameData>.Instance.moneyData.Money.ToString();
+            coinsText.text = GameData.Instance.moneyData.Money.ToString();
             Color startColor = coinsText.color;
 
             coinsText.DOColor(Color.green, 0.3f).OnComplete(() => coinsText.DOColor(startColor, 0.3f));

@@ -24,7 +24,7 @@ namespace VallaTra.Game
 
         void Start()
         {
-            character = Singleton<GameData>.Instance.skillData.GetPlayerStats();
+            character = GameData.Instance.skillData.GetPlayerStats();
             character.LevelChanged += OnLevelUpOpenMenu;
             close.onClick.AddListener(() =>
             {
@@ -43,7 +43,7 @@ namespace VallaTra.Game
 
         void OnLevelUpOpenMenu(int obj)
         {
-            Singleton<GameData>.Instance.saveData.Save();
+            GameData.Instance.saveData.Save();
             if (!winmenu.activeInHierarchy)
             {
 
@@ -78,7 +78,7 @@ namespace VallaTra.Game
 
             closeRectTr.DOScale(1, 1).SetUpdate(true).SetDelay(3.1f);
 
-            string str = character.Name + " " + Singleton<LocalizationService>.Instance.GetTextByKey("getLvl") + " " + character.Level;
+            string str = character.Name + " " + LocalizationService.Instance.GetTextByKey("getLvl") + " " + character.Level;
 
             levelUpMessage.text = str;
 
@@ -90,7 +90,7 @@ namespace VallaTra.Game
         private IEnumerator ShowAd()
         {
             yield return new WaitForSecondsRealtime(3f);
-            Singleton<Vallatra.Ad.HeyzapAd>.Instance.ShowInterstitial();
+            Vallatra.Ad.HeyzapAd.Instance.ShowInterstitial();
         }
 
         private IEnumerator ChangeCanClose()

@@ -24,8 +24,8 @@ namespace VallaTra.Menu.Upgrades {
         private void Start() {
             player = GetComponent<Player>();
             animal = GetComponent<Animal>();
-            upgrades = Singleton<GameData>.Instance.upgradeData;
-            skillData = Singleton<GameData>.Instance.skillData;
+            upgrades = GameData.Instance.upgradeData;
+            skillData = GameData.Instance.skillData;
             UpgradeController.Upgraded += CalculatePlayerStats;
             skillData.characters.Added += CalculatePlayerStats;
             skillData.characters.Removed += CalculatePlayerStats;

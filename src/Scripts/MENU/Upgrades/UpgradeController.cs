@@ -43,9 +43,9 @@ namespace VallaTra.Menu.Upgrades {
                 upgradeGameobject.SetActive(false);
                 time.Resume();
             });
-            data = Singleton<GameData>.Instance.upgradeData;
-            moneyData = Singleton<GameData>.Instance.moneyData;
-            saveData = Singleton<GameData>.Instance.saveData;
+            data = GameData.Instance.upgradeData;
+            moneyData = GameData.Instance.moneyData;
+            saveData = GameData.Instance.saveData;
             upgradesElementList = new List<GameObject>();
             moneyData.MoneyChanged += FillContainerWithData;
             
@@ -53,20 +53,20 @@ namespace VallaTra.Menu.Upgrades {
             Upgraded += FillContainerWithData;
 
             moneyTextColor = moneyText.color;
-            Singleton<GameData>.Instance.moneyData.MoneyChanged += ChangeMoneyText;
+            GameData.Instance.moneyData.MoneyChanged += ChangeMoneyText;
             ChangeMoneyText();
 
             reward.SetReward(() => {
-                int multiplier = Singleton<GameData>.Instance.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel;
+                int multiplier = GameData.Instance.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel;
                 if(multiplier < 1) {
                     multiplier = 1;
                 }
-                Singleton<GameData>.Instance.moneyData.Money += 40 * multiplier;
+                GameData.Instance.moneyData.Money += 40 * multiplier;
             });
         }
 
         void ChangeMoneyText() {
-            moneyText.text = Singleton<GameData>.Instance.moneyData.Money.ToString();
+            moneyText.text = GameData.Instance.moneyData.Money.ToString();
             if(moneyText.IsActive()) {
                 moneyText.DOColor(Color.green, 0.4f).OnComplete(() => {
                     moneyText.DOColor(moneyTextColor, 0.2f);
@@ -76,7 +76,7 @@ namespace VallaTra.Menu.Upgrades {
 
         private void OnDestroy() {
             moneyData.MoneyChanged -= FillContainerWithData;
-            Singleton<GameData>.Instance.moneyData.MoneyChanged -= ChangeMoneyText;
+            GameData.Instance.moneyData.MoneyChanged -= ChangeMoneyText;
             Upgraded -= FillContainerWithData;
         }
 
@@ -98,13 +98,13 @@ namespace VallaTra.Menu.Upgrades {
                 element.SetupUpgrade(item);
             }
 
-            int multiplier = Singleton<GameData>.Instance.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel;
+            int multiplier = GameData.Instance.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel;
             if(multiplier < 1) {
                 multiplier = 1;
             }
 
             reward.SetReward(() => {
-                Singleton<GameData>.Instance.moneyData.Money += 40 * multiplier;
+                GameData.Instance.moneyData.Money += 40 * multiplier;
             });
         }
 

@@ -21,11 +21,11 @@ namespace VallaTra.Menu.Upgrades {
         private List<GameObject> indicatorElements = new List<GameObject>();
 
         private void SetUpgradeName(string upgradeName) {
-            nameText.text = Singleton<LocalizationService>.Instance.GetTextByKey(upgradeName);
+            nameText.text = LocalizationService.Instance.GetTextByKey(upgradeName);
         }
 
         private void SetUpgradeDescription(string description) {
-            descriptionText.text = Singleton<LocalizationService>.Instance.GetTextByKey(description);
+            descriptionText.text = LocalizationService.Instance.GetTextByKey(description);
         }
 
         private void SetPriceForUpgrade(int price) {

@@ -13,7 +13,7 @@ namespace VallaTra.Game
         protected override void Interract()
         {
             itemController.popup.Show(transform.position, MONEY_STR, Color.yellow, 2f, 0);
-            Singleton<GameData>.Instance.moneyData.Money++;
+            GameData.Instance.moneyData.Money++;
             GameState.instance.AddScores(5);
             GameState.instance.GotCoin();
             SoundController.Instance.Play("coin", Random.Range(0.8f, 1.2f), Random.Range(0.8f, 1.2f));

@@ -93,7 +93,7 @@ namespace VallaTra.Menu.FreePrize
             rewardObject.SetActive(true);
             LastReward = DateTime.Now;
             int prize = UnityEngine.Random.Range(minPrize, maxPrize);
-            Singleton<GameData>.Instance.moneyData.Money += prize;
+            GameData.Instance.moneyData.Money += prize;
             prizeText.text = prize.ToString();
         }
     }

@@ -51,7 +51,7 @@ namespace VallaTra.Family
 
                 if (consort != null)
                 {
-                    message.WriteRealtime(Singleton<LocalizationService>.Instance.GetTextByKey("successMakeFamily"));
+                    message.WriteRealtime(LocalizationService.Instance.GetTextByKey("successMakeFamily"));
 
                     if(probableConsort != null)
                     {

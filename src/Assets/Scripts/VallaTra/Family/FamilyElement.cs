@@ -212,8 +212,8 @@ namespace VallaTra.Family
                 bool identicalNamesValid = ValidateIdenticalNames(s);
 
                 string message = string.Empty;
-                if (!nameLengthValid) { message += Singleton<LocalizationService>.Instance.GetTextByKey("charNameTooShort"); }
-                if (!identicalNamesValid) { message += Singleton<LocalizationService>.Instance.GetTextByKey("charIdenticalName"); }
+                if (!nameLengthValid) { message += LocalizationService.Instance.GetTextByKey("charNameTooShort"); }
+                if (!identicalNamesValid) { message += LocalizationService.Instance.GetTextByKey("charIdenticalName"); }
 
                 if (nameLengthValid && identicalNamesValid)
                 {

@@ -43,7 +43,7 @@ namespace VallaTra.Game
 
         private void Start()
         {
-            upgradEconomy = Singleton<GameData>.Instance.upgradeData.GetUpgradeByName("economyUpgrName");
+            upgradEconomy = GameData.Instance.upgradeData.GetUpgradeByName("economyUpgrName");
         }
 
         internal void Win(QuestController questController, Level currentQuest)
@@ -57,12 +57,12 @@ namespace VallaTra.Game
             xpText.text = currentXpReward.ToString();
             doubleRewardButton.SetReward(Reward);
             doubleRewardButton.gameObject.SetActive(true);
-            Singleton<GameData>.Instance.moneyData.Money += currentReward;
-            Singleton<GameData>.Instance.skillData.GetPlayerStats().AddXp(currentQuest.xpReward);
+            GameData.Instance.moneyData.Money += currentReward;
+            GameData.Instance.skillData.GetPlayerStats().AddXp(currentQuest.xpReward);
             currentQuest.completed++;
             StartWinAnimation();
             SoundController.Instance.Play("win");
-            Singleton<GameData>.Instance.saveData.Save();
+            GameData.Instance.saveData.Save();
             resumeButton.onClick.RemoveAllListeners();
             resumeButton.onClick.AddListener(() =>
             {
@@ -76,7 +76,7 @@ namespace VallaTra.Game
         private IEnumerator ShowAd()
         {
             yield return new WaitForSecondsRealtime(3f);
-            Singleton<HeyzapAd>.Instance.ShowInterstitial();
+            HeyzapAd.Instance.ShowInterstitial();
         }
 
         private void OnDestroy()
@@ -115,8 +115,8 @@ namespace VallaTra.Game
         }
         private void Reward()
         {
-            Singleton<GameData>.Instance.moneyData.Money += currentReward;
-            Singleton<GameData>.Instance.skillData.GetPlayerStats().AddXp(currentXpReward);
+            GameData.Instance.moneyData.Money += currentReward;
+            GameData.Instance.skillData.GetPlayerStats().AddXp(currentXpReward);
             moneyText.text = (currentReward * 2).ToString();
             xpText.text = (currentXpReward * 2).ToString();
             doubleRewardButton.gameObject.SetActive(false);

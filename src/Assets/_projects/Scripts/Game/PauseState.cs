@@ -27,7 +27,7 @@ namespace VallaTra.Game
 
         private void Awake()
         {
-            levelData = Utils.Singleton<GameData>.Instance.levelData;
+            levelData = GameData.Instance.levelData;
             active = false;
             gamePauseScreen.SetActive(false);
 

@@ -8,7 +8,7 @@ namespace VallaTra.Data.Levels
     {
         private int[] completedLevels;
 
-        public LevelData Data => Singleton<GameData>.Instance.levelData;
+        public LevelData Data => GameData.Instance.levelData;
 
         public void Load()
         {

@@ -41,7 +41,7 @@ namespace VallaTra.Data.Levels
 
         public override string GetLevelInfo()
         {
-            return $"{Singleton<LocalizationService>.Instance.GetTextByKey("coins")}: {currentCoins}/{needCoins}";
+            return $"{LocalizationService.Instance.GetTextByKey("coins")}: {currentCoins}/{needCoins}";
         }
     }
 }

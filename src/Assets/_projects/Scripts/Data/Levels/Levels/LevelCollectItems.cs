@@ -48,7 +48,7 @@ namespace VallaTra.Data.Levels
 
         public override string GetLevelInfo()
         {
-            return $"{Singleton<LocalizationService>.Instance.GetTextByKey(itemLocalizationName)}: {currentItems}/{needItems}";
+            return $"{LocalizationService.Instance.GetTextByKey(itemLocalizationName)}: {currentItems}/{needItems}";
         }
     }
 }

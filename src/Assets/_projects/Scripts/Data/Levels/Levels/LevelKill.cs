@@ -57,8 +57,8 @@ namespace VallaTra.Data.Levels
 
         public override string GetLevelInfo()
         {
-            return $"{Singleton<LocalizationService>.Instance.GetTextByKey(specialNameLocalizationName)}. " +
-                $"{Singleton<LocalizationService>.Instance.GetTextByKey("killed")}: {kills}/{needKills}";
+            return $"{LocalizationService.Instance.GetTextByKey(specialNameLocalizationName)}. " +
+                $"{LocalizationService.Instance.GetTextByKey("killed")}: {kills}/{needKills}";
         }
     }
 }

@@ -29,7 +29,7 @@ namespace VallaTra.Data.Levels
 
         public override string GetLevelInfo()
         {
-            return Singleton<LocalizationService>.Instance.GetTextByKey(shortDescriptionLocalizationKey);
+            return LocalizationService.Instance.GetTextByKey(shortDescriptionLocalizationKey);
         }
     }
 }
