@@ -104,11 +104,11 @@ namespace VallaTra.Menu.Customization
             });
         }
 
-        private void EnableMenu(bool v)
+        private void EnableMenu(bool enable)
         {
-            customizationMenu.SetActive(v);
+            customizationMenu.SetActive(enable);
 
-            if (v)
+            if (enable)
             {
                 imageCamera.enabled = true;
 

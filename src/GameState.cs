@@ -140,9 +140,9 @@ namespace VallaTra.Game
                 Win();
         }
 
-        internal void AddHealth(float v)
+        internal void AddHealth(float health)
         {
-            player.Health += v;
+            player.Health += health;
         }
 
         internal void AddXpToPlayer(int xp)

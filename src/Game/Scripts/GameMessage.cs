@@ -35,11 +35,11 @@ namespace VallaTra.Game
             shortDescriptionText.rectTransform.anchoredPosition = new Vector2(shortDescriptionText.rectTransform.anchoredPosition.x, height);
         }
 
-        internal void ShowWithPause(string v, string shortDescripton)
+        internal void ShowWithPause(string description, string shortDescripton)
         {
             shortDescriptionText.gameObject.SetActive(true);
             SetupButtons();
-            messageText.text = LocalizationService.Instance.GetTextByKey(v);
+            messageText.text = LocalizationService.Instance.GetTextByKey(description);
             if (!String.IsNullOrEmpty(shortDescripton))
                 shortDescriptionText.text = LocalizationService.Instance.GetTextByKey(shortDescripton);
             else

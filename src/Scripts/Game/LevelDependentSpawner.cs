@@ -144,7 +144,7 @@ namespace VallaTra.Game
 
             Obj.spawner = this;
         }
-        private Vector3? FindPositionForSpawn(string car)
+        private Vector3? FindPositionForSpawn(string botName)
         {
             int maxFails = 50;
             var offset = 500;

@@ -65,8 +65,8 @@ namespace VallaTra.Game {
         }
         #endregion
 
-        internal void AddHealth(float v) {
-            stats.Health += v;
+        internal void AddHealth(float health) {
+            stats.Health += health;
         }
 
         private void Awake() {

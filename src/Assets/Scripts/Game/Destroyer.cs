@@ -38,9 +38,9 @@ namespace VallaTra.Game
             StartCoroutine(DestroyRigidbody(3f, rb));
         }
 
-        private System.Collections.IEnumerator DestroyRigidbody(float v, Rigidbody rb)
+        private System.Collections.IEnumerator DestroyRigidbody(float delay, Rigidbody rb)
         {
-            yield return new WaitForSeconds(v);
+            yield return new WaitForSeconds(delay);
             if (rb != null)
             {
                 Destroy(rb);

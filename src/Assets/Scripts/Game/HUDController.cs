@@ -51,7 +51,7 @@ namespace VallaTra.Game
             xpBottomImageRectTransform.anchorMax = new Vector2((float)PlayerSkills.CurrentXp / (float)PlayerSkills.NeedXpForLevelUp, 1f);
         }
 
-        private void Instance_LevelScoresChanged(int obj)
+        private void Instance_LevelScoresChanged(int scores)
         {
             ChangeLevelTextState();
         }

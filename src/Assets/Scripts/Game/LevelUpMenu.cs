@@ -41,7 +41,7 @@ namespace VallaTra.Game
             character.LevelChanged -= OnLevelUpOpenMenu;
         }
 
-        void OnLevelUpOpenMenu(int obj)
+        void OnLevelUpOpenMenu(int level)
         {
             GameData.Instance.saveData.Save();
             if (!winmenu.activeInHierarchy)

@@ -108,9 +108,9 @@ namespace VallaTra.Menu.Customization
             return dressNumber;
         }
 
-        internal void Refresh(bool v)
+        internal void Refresh(bool enable)
         {
-            if (v)
+            if (enable)
             {
                 updateDress = true;
                 RedrawItems();

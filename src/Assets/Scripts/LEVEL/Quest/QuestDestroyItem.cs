@@ -48,9 +48,9 @@ namespace VallaTra.Data.Levels
             }
         }
 
-        private IEnumerator DestroyRigidbody(float v, Rigidbody rb)
+        private IEnumerator DestroyRigidbody(float delay, Rigidbody rb)
         {
-            yield return new WaitForSeconds(v);
+            yield return new WaitForSeconds(delay);
             if (rb != null)
                 gameObject.SetActive(false);
         }

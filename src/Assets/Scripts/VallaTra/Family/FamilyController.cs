@@ -30,14 +30,14 @@ namespace VallaTra.Family
             "male11", "male12", "male13", "male14", "male15", "male16", "male17", "male18", "male19", "male20"
         };
 
-        internal void ActivateButtonMakeFamily(bool v, Consort consort = null)
+        internal void ActivateButtonMakeFamily(bool activate, Consort consort = null)
         {
             if (consort != null)
             {
                 probableConsort = consort;
             }
 
-            makeFamily.gameObject.SetActive(v);
+            makeFamily.gameObject.SetActive(activate);
         }
 
         private void Start()

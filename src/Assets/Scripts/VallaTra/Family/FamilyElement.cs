@@ -131,7 +131,7 @@ namespace VallaTra.Family
             });
         }
 
-        private void Resetup(int obj)
+        private void Resetup(int level)
         {
             controller.Refresh();
         }
