@@ -41,13 +41,13 @@ namespace VallaTra.Family
 
         void SpawnConsort(List<SkillData.CharacterSkills> list, LevelDependentSpawner spawner)
         {
-            GameObject consort = spawner.Spawn(player.transform.position + Vector3.right * 2f, "Consort");
+            GameObject consort = spawner.Spawn(player.transform.position + Vector3.right * 2f, CONSORT);
             consort.GetComponent<SkillUpgrade>().Setup(list.FirstOrDefault());
         }
 
         internal void SpawnBaby(SkillData.CharacterSkills babySkills)
         {
-            GameObject baby = spawner.SpawnBaby(player.transform.position + Vector3.left * Random.Range(1f, 4f), "Baby");
+            GameObject baby = spawner.SpawnBaby(player.transform.position + Vector3.left * Random.Range(1f, 4f), BABY);
             baby.GetComponent<SkillUpgrade>().Setup(babySkills);
             Bot bot = baby.GetComponent<Bot>();
             Destroy(bot);

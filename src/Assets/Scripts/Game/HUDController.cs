@@ -48,7 +48,7 @@ namespace VallaTra.Game
 
         private void ChangeXpBar()
         {
-            xpBottomImageRectTransform.anchorMax = new Vector2((float)PlayerSkills.CurrentXp / (float)PlayerSkills.NeedXpForLevelUp, 1f);
+            xpBottomImageRectTransform.anchorMax = new Vector2((float)PlayerSkills.CurrentXp / PlayerSkills.NeedXpForLevelUp, 1f);
         }
 
         private void Instance_LevelScoresChanged(int scores)
@@ -63,7 +63,7 @@ namespace VallaTra.Game
         {
         }
 
-        System.Collections.IEnumerator RefreshOnNextFrame()
+        IEnumerator RefreshOnNextFrame()
         {
             yield return null;
             levelStateText.text = level.GetLevelInfo();

@@ -112,7 +112,7 @@ namespace VallaTra.Game {
         }
 
         public void OnAttackSnd() {
-            Sound.SoundController.Instance.Play(ATTACK_SNDS[Random.Range(0, 2)], Random.Range(0.8f, 1.2f), Random.Range(0.8f, 1.2f));
+            Sound.SoundController.Instance.Play(ATTACK_SNDS[Random.Range(0, ATTACK_SNDS.Length)], Random.Range(0.8f, 1.2f), Random.Range(0.8f, 1.2f));
         }
 
         private void Update() {

@@ -100,7 +100,7 @@ namespace VallaTra.Game
 
 			timerAttack.Cooldown = 2;
 			enemy = FindObjectOfType<Player>();
-			groundAndWaterMask = (int)waterMask | (int)groundMask;
+			groundAndWaterMask = waterMask | groundMask;
 		}
 
 		private void OnEnable()

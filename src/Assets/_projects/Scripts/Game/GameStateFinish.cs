@@ -105,10 +105,10 @@ namespace VallaTra.Game
             star1.DOColor(Color.white, step).SetUpdate(true).SetDelay(1.2f);
             star1.rectTransform.DOScale(1f, step).SetUpdate(true).SetDelay(1.2f);
 
-            star2.DOColor(Color.white, 0.8f).SetUpdate(true).SetDelay(2f);
+            star2.DOColor(Color.white, step).SetUpdate(true).SetDelay(2f);
             star2.rectTransform.DOScale(1f, step).SetUpdate(true).SetDelay(2f);
 
-            star3.DOColor(Color.white, 0.8f).SetUpdate(true).SetDelay(2.8f);
+            star3.DOColor(Color.white, step).SetUpdate(true).SetDelay(2.8f);
             star3.rectTransform.DOScale(1f, step).SetUpdate(true).SetDelay(2.8f);
 
             resumeButtonRectTr.DOScale(1f, 1f).SetUpdate(true).SetDelay(3.1f);
