@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>First launch, tutorial and level up (J10–J12) in the example's game scene.</summary>
+    /// <summary>First launch, tutorial and level up in the example's game scene.</summary>
     public class FirstLaunchTests
     {
         const string Panel = "Canvas/FirstLaunch/Window", Window = Panel + "/", Message = "Canvas/Message/Window/";

@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>J13 upgrades, J14 family menu, J15 consort and babies, J16 customization.</summary>
+    /// <summary>Upgrades, the family menu, the consort and babies, customization.</summary>
     public class ShopFamilyTests : IDisposable
     {
         public void Dispose() => Assert.Empty(Engine.Exceptions.Select(e => e.ToString()));

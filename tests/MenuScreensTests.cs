@@ -9,8 +9,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The menu jobs J2–J8 as a player runs them in the example's menu scene.</summary>
-    public class MenuJobsTests
+    /// <summary>The menu screens as a player uses them in the example's menu scene.</summary>
+    public class MenuScreensTests
     {
         const string Quality = "Canvas/Settings/Quality/", Sound = "Canvas/Settings/Sound/";
         const string Get = "Canvas/Prizes/GetButton";
